@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MasterpieceArtist : Minifig
+{
+    void Hatch()
+    {
+        // Delivered by name, so the receiving manager must define HatchMessage.
+        BrickManager.Instance.SendMessage("HatchMessage");
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Sequences : MonoBehaviour {
+
+    public Transform target;
+
+    void Start () {
+        Sequence s = DOTween.Sequence();
+        s.Append(target.DOMoveY(2, 1));
+        s.Join(target.DORotate(new Vector3(0, 135, 0), 1));
+        s.Append(target.DOScaleY(0.2f, 1));
+        // Insert a position tween at the beginning of the Sequence and finish it relatively to its current position
+        s.Insert(0, target.DOMoveX(4, s.Duration()).SetRelative());
+        s.SetLoops(4, LoopType.Yoyo);
+    }
+
+}
