@@ -87,6 +87,7 @@ namespace UnityEngine
         internal static bool DeferAwake;
 
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        static readonly List<GameObject> s_Deferred = new List<GameObject>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, double>> s_Destroys = new List<KeyValuePair<Object, double>>();
@@ -267,6 +268,7 @@ namespace UnityEngine
             s_Loaded.Clear();
             DontDestroyScene.roots.Clear();
             s_Behaviours.Clear();
+            s_Deferred.Clear();
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_Destroys.Clear();
@@ -319,7 +321,10 @@ namespace UnityEngine
         internal static void Activate(GameObject go)
         {
             if (DeferAwake)
+            {
+                s_Deferred.Add(go);
                 return;
+            }
             foreach (GameObject g in Walk(go))
             {
                 foreach (Component c in g.m_Components.ToArray())
@@ -335,8 +340,19 @@ namespace UnityEngine
                 mb.m_Awoken = true;
                 CallMessage(mb, "Awake");
             }
-            if (mb.m_Enabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+            if (mb.m_Enabled && !mb.m_OnEnabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+            {
+                mb.m_OnEnabled = true;
                 CallMessage(mb, "OnEnable");
+            }
+        }
+
+        internal static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.m_OnEnabled)
+                return;
+            mb.m_OnEnabled = false;
+            CallMessage(mb, "OnDisable");
         }
 
         internal static void Deactivate(GameObject go)
@@ -345,8 +361,7 @@ namespace UnityEngine
                 foreach (Component c in g.m_Components.ToArray())
                     if (c is MonoBehaviour mb)
                     {
-                        if (mb.m_Awoken && mb.m_Enabled)
-                            CallMessage(mb, "OnDisable");
+                        Disable(mb);
                         StopCoroutines(mb, co => true);
                     }
         }
@@ -402,8 +417,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                if (active && mb.m_Awoken && mb.m_Enabled)
-                    CallMessage(mb, "OnDisable");
+                Disable(mb);
                 if (mb.m_Awoken)
                     CallMessage(mb, "OnDestroy");
                 StopCoroutines(mb, co => true);
@@ -472,6 +486,7 @@ namespace UnityEngine
                 {
                     mb.m_Awoken = false;
                     mb.m_Started = false;
+                    mb.m_OnEnabled = false;
                 }
                 if (copy is Transform t)
                 {
@@ -800,6 +815,11 @@ namespace UnityEngine
             foreach (GameObject root in scene.roots.ToArray())
                 if (root.activeInHierarchy)
                     Activate(root);
+            GameObject[] deferred = s_Deferred.ToArray();
+            s_Deferred.Clear();
+            foreach (GameObject go in deferred)
+                if (go.m_Scene != scene && go.activeInHierarchy)
+                    Activate(go);
             op.Complete();
             SceneManager.RaiseLoaded(new Scene(scene), mode);
         }

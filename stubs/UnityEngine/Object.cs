@@ -73,8 +73,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-                go.transform.root.gameObject.MoveToScene(Engine.DontDestroyScene);
+            if (go == null)
+                return;
+            GameObject root = go.transform.root.gameObject;
+            bool was = root.activeInHierarchy;
+            root.MoveToScene(Engine.DontDestroyScene);
+            if (!was && root.activeInHierarchy)
+                Engine.Activate(root);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -223,8 +228,8 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Engine.Register(mb);
-                if (activeInHierarchy && !Engine.DeferAwake)
-                    Engine.Wake(mb);
+                if (activeInHierarchy)
+                    Engine.Activate(this);
             }
             return c;
         }
@@ -374,7 +379,12 @@ namespace UnityEngine
                     return;
                 m_Enabled = value;
                 if (this is MonoBehaviour mb && mb.m_Awoken && gameObject.activeInHierarchy)
-                    Engine.CallMessage(mb, value ? "OnEnable" : "OnDisable");
+                {
+                    if (value)
+                        Engine.Wake(mb);
+                    else
+                        Engine.Disable(mb);
+                }
             }
         }
 
@@ -385,6 +395,7 @@ namespace UnityEngine
     {
         internal bool m_Awoken;
         internal bool m_Started;
+        internal bool m_OnEnabled;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
