@@ -220,6 +220,69 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        /// <summary>The PNG it was loaded from, else its pixels written as a PNG (JPEG data is not decoded here).</summary>
+        public byte[] EncodeToPNG()
+        {
+            if (m_Encoded != null && m_Encoded[0] == 0x89)
+                return (byte[])m_Encoded.Clone();
+            MemoryStream raw = new MemoryStream();
+            using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(raw, System.IO.Compression.CompressionLevel.Fastest, true))
+            {
+                for (int y = m_Height - 1; y >= 0; y--)
+                {
+                    z.WriteByte(0);
+                    for (int x = 0; x < m_Width; x++)
+                    {
+                        Color c = m_Pixels[y * m_Width + x];
+                        z.Write(new[] { ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a) }, 0, 4);
+                    }
+                }
+            }
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            BigEndian(header, 0, m_Width);
+            BigEndian(header, 4, m_Height);
+            header[8] = 8;
+            header[9] = 6;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static byte ToByte(float v)
+        {
+            return (byte)Mathf.Clamp(Mathf.RoundToInt(v * 255f), 0, 255);
+        }
+
+        static void BigEndian(byte[] b, int at, int v)
+        {
+            b[at] = (byte)(v >> 24);
+            b[at + 1] = (byte)(v >> 16);
+            b[at + 2] = (byte)(v >> 8);
+            b[at + 3] = (byte)v;
+        }
+
+        static void Chunk(MemoryStream png, string type, byte[] data)
+        {
+            byte[] head = new byte[8];
+            BigEndian(head, 0, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
+            png.Write(head, 0, 8);
+            png.Write(data, 0, data.Length);
+            uint crc = 0xFFFFFFFF;
+            for (int i = 4; i < 8 + data.Length; i++)
+            {
+                crc ^= i < 8 ? head[i] : data[i - 8];
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            byte[] end = new byte[4];
+            BigEndian(end, 0, (int)~crc);
+            png.Write(end, 0, 4);
+        }
     }
 
     public class Sprite : Object
