@@ -113,8 +113,8 @@ public class LegoAPI : MonoBehaviour
         {
             CurrentOperation.OnDownloadStart();
         }
-        // When CheckLoadedFiles returns false, no file is requested, OnComplete is not called and
-        // CurrentOperation stays set.
+        // When CheckLoadedFiles returns false, no file is requested and the operation completes
+        // at once.
         if (operation.CheckLoadedFiles())
         {
             bool isLoading = false;
@@ -149,10 +149,9 @@ public class LegoAPI : MonoBehaviour
                 }
                 yield return null;
             }
-            operation.OnComplete(operation.profile);
-            CurrentOperation = null;
-
         }
+        operation.OnComplete(operation.profile);
+        CurrentOperation = null;
 
         yield return null;
     }

@@ -43,8 +43,8 @@ public class LegoProfile {
 	} }
 
 	/// <summary>
-	/// Writes a single object whose only key is "base_data"; the last-update time is stored as raw
-	/// ticks and the file list as one ';'-joined string.
+	/// Writes a single object with "base_data" and the rooms under "experiences"; the last-update
+	/// time is stored as raw ticks and the file list as one ';'-joined string.
 	/// </summary>
 	public void Save(LitJson.JsonWriter writer) {
 		writer.WriteObjectStart();
@@ -63,6 +63,14 @@ public class LegoProfile {
 		writer.WritePropertyName(PLAYER_PREFS_DOWNLOADED_FILES);
 		writer.Write(SerializeDownloadedFiles(downloadedFiles));
 		writer.WriteObjectEnd();
+		writer.WritePropertyName("experiences");
+		writer.WriteArrayStart();
+		foreach (var room in roomData) {
+			writer.WriteObjectStart();
+			room.Save(writer);
+			writer.WriteObjectEnd();
+		}
+		writer.WriteArrayEnd();
 		writer.WriteObjectEnd();
 	}
 
@@ -75,6 +83,9 @@ public class LegoProfile {
 		var profile = new LegoProfile((string)maindata[PLAYER_PREFS_NAME], (string)maindata[PLAYER_PREFS_PIN_ORDER], (string)maindata[PLAYER_PREFS_PIN_VISITOR], (string)maindata[PLAYER_PREFS_PIN_BRICK], new DateTime((long)maindata[PLAYER_PREFS_LAST_UPDATE])) {
 			downloadedFiles = DeserializeDownloadedFiles((string)maindata[PLAYER_PREFS_DOWNLOADED_FILES])
 		};
+		for (int i = 0; i < extraData.Count; i++) {
+			profile.roomData.Add(LegoRoomData.Load(extraData[i]));
+		}
 
 		return profile;
 	}
@@ -160,9 +171,7 @@ public class LegoProfile {
 
 	public static List<string> DeserializeDownloadedFiles(string fileString) {
 		var entryList = new List<String>();
-		// An empty string yields a list holding one empty entry, not an empty list, so HasMemories
-		// is then true.
-		foreach (string entry in fileString.Split(';')) {
+		foreach (string entry in fileString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)) {
 			entryList.Add(entry);
 		}
 		return entryList;

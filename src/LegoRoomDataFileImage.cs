@@ -105,7 +105,7 @@ public class LegoRoomDataFileImage : ILegoRoomDataFile
        
         // Any existing file under the same name is overwritten. onComplete runs only if the write
         // does not throw.
-        File.WriteAllBytes(localPath, pngData);
+        File.WriteAllBytes(localPath, image.texture.EncodeToPNG());
         onComplete();
     }
 

@@ -24,7 +24,7 @@ public class MessageVisitorActivitiesResponse : IMessageResponse
 						// VisitorName and VisitorUpdatedDateTime are read as strings and must be
 						// present in a successful reply.
 						profile = new LegoProfile((string)data["VisitorName"], pinOrder, pinVisitor, pinBrick, UnityUtilities.ParseTime((string)data["VisitorUpdatedDateTime"]));
-						rooms = LegoAPI.ParseExperienceJson(profile, data);
+						rooms = LegoAPI.ParseExperienceJson(profile, data["Results"]);
 				}
 		}
 

@@ -29,8 +29,7 @@ public class MessageVisitorAllActivitiesResponse : IMessageResponse
 						expireTime = UnityUtilities.ParseTime((string)data["DataExpiresAt"]);
 
 						profile = new LegoProfile((string)data["VisitorName"], pinOrder, pinVisitor, pinBrick, updateTime);
-						// Rooms are parsed from the Results node here, while the by-id response
-						// parses the whole reply.
+						// Rooms are parsed from the Results node.
 						profile.roomData = LegoAPI.ParseExperienceJson(profile, data["Results"]);
 				}
 		}
