@@ -4,7 +4,7 @@
 // variable SDK_CONFIG_URL when it is set (the local visitor server's GET /config), else from the
 // configured ApplicationConfigurationURL; http(s), file:// and plain paths work. If it can't be
 // loaded the error is logged and both maps stay empty. Not done here: locales (they are only
-// kept), login, LEGO ID accounts, caching the configuration, and the SDK's other modules.
+// kept), login, sign-in accounts, caching the configuration, and the SDK's other modules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -164,13 +164,13 @@ namespace LEGO.Tracking
 
     public static class TrackingLEGOID
     {
-        /// <summary>Would tie the events to the signed-in LEGO ID; there are no accounts here, so it only notes the call.</summary>
+        /// <summary>Would tie the events to the signed-in visitor; there are no accounts here, so it only notes the call.</summary>
         public static void SetupLEGOID(TrackingManager manager)
         {
             if (manager == null || manager.m_LegoIdSetUp)
                 return;
             manager.m_LegoIdSetUp = true;
-            LEGOSDK.Log.Write(CoreSDK.LogLevel.Debug, "Tracking: LEGO ID set up (no LEGO ID account in the stand-in)");
+            LEGOSDK.Log.Write(CoreSDK.LogLevel.Debug, "Tracking: sign-in ID set up (there are no accounts in the stand-in)");
         }
     }
 }

@@ -93,7 +93,7 @@ namespace UnityEngine
         public Material sharedMaterial;
         bool m_Instanced;
 
-        /// <summary>Like the engine, the first read gives this renderer its own copy of the shared material.</summary>
+        /// <summary>Like the engine, the first read after a material is given makes this renderer its own copy of it.</summary>
         public Material material
         {
             get
@@ -108,7 +108,7 @@ namespace UnityEngine
             set
             {
                 sharedMaterial = value;
-                m_Instanced = true;
+                m_Instanced = false;
             }
         }
     }
