@@ -256,10 +256,12 @@ public class HomeScreenCharacterScroller_New : MonoBehaviour
 
             PlayerPrefs.SetInt("FirstTimeCompletion", 0);
 
-            // The reveal trigger fires 0.75 seconds after spawning, inside the input lock.
+            // The reveal trigger fires 0.75 seconds after spawning, inside the input lock. The
+            // reveal's fairy dust starts with it (the pin's animator cannot reach this class).
             UnityUtilities.ExecuteAfterDelay(this, 0.75f, delegate ()
             {
                 go.GetComponent<Animator>().SetTrigger(anim);
+                FairyDustStarted();
             });
         }
 
