@@ -322,6 +322,8 @@ public class HomeScreenController : MonoBehaviour
 		else if (PlayerPrefs.GetInt ("MutedAudio", 0) == 1) 
 		{
 			AudioListener.volume = 0;
+			// The scene's buttons show sound on; show the stored off instead.
+			SetAudioOff();
 		}
 
 		// Each brick group is coloured only when its three rooms are done: 0–2 red, 3–5 blue, 6–8
