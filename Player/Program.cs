@@ -22,8 +22,10 @@ public static class Program
         "  tap [<object>]          tap the screen, over an object if given (OnMouseDown, raycasts)\n" +
         "  event <object> <method> deliver an animation event to an object\n" +
         "  pref <key>              print a PlayerPrefs value\n" +
+        "  get <Type.member>       print a static field or property, such as LegoAPI.API_KEY\n" +
         "  quit                    save and leave\n" +
-        "An object is named by its name or by the end of its path, such as Panel/Button.";
+        "An object is named by its name or by the end of its path, such as Panel/Button;\n" +
+        "add #n for the n-th such object, such as UserRow(Clone)#2.";
 
     public static void Main(string[] args)
     {
@@ -41,7 +43,7 @@ public static class Program
         Engine.Quit();
     }
 
-    static bool Execute(string line)
+    public static bool Execute(string line)
     {
         if (line.Length == 0 || line.StartsWith("#"))
             return true;
@@ -68,6 +70,9 @@ public static class Program
                 break;
             case "pref":
                 Console.WriteLine(arg + " = " + (PlayerPrefs.HasKey(arg) ? PlayerPrefs.GetString(arg, PlayerPrefs.GetInt(arg).ToString(CultureInfo.InvariantCulture)) : "(none)"));
+                break;
+            case "get":
+                Console.WriteLine(arg + " = " + GetStatic(arg));
                 break;
             case "key":
                 KeyCode key;
@@ -116,34 +121,44 @@ public static class Program
         return true;
     }
 
-    /// <summary>The first active object whose name, or the end of whose path, is the given one.</summary>
+    static string GetStatic(string path)
+    {
+        int dot = path == null ? -1 : path.LastIndexOf('.');
+        Type type = dot < 0 ? null : Type.GetType(path.Substring(0, dot) + ", Assembly-CSharp") ?? Type.GetType(path.Substring(0, dot) + ", Stubs");
+        if (type == null)
+            return "(no such type)";
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        string name = path.Substring(dot + 1);
+        System.Reflection.FieldInfo field = type.GetField(name, flags);
+        System.Reflection.PropertyInfo property = type.GetProperty(name, flags);
+        object value = field != null ? field.GetValue(null) : property != null ? property.GetValue(null) : "(no such member)";
+        return Convert.ToString(value, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The n-th (from #n, else the first) active object whose name, or the end of whose path, is the given one.</summary>
     public static GameObject Find(string path)
     {
         if (path == null)
             return null;
+        int n = 1;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n))
+            path = path.Substring(0, hash);
+        List<GameObject> found = new List<GameObject>();
         foreach (GameObject root in Engine.LoadedRoots())
-        {
-            GameObject found = Find(root.transform, "", path);
-            if (found != null)
-                return found;
-        }
-        return null;
+            Find(root.transform, "", path, found);
+        return n >= 1 && n <= found.Count ? found[n - 1] : null;
     }
 
-    static GameObject Find(Transform t, string parentPath, string path)
+    static void Find(Transform t, string parentPath, string path, List<GameObject> found)
     {
         if (!t.gameObject.activeInHierarchy)
-            return null;
+            return;
         string full = parentPath.Length == 0 ? t.name : parentPath + "/" + t.name;
         if (full == path || full.EndsWith("/" + path))
-            return t.gameObject;
+            found.Add(t.gameObject);
         foreach (Transform child in t)
-        {
-            GameObject found = Find(child, full, path);
-            if (found != null)
-                return found;
-        }
-        return null;
+            Find(child, full, path, found);
     }
 
     /// <summary>
