@@ -90,7 +90,7 @@ public static class Program
             case "press":
             case "down":
                 target = Find(arg);
-                if (target == null)
+                if (target == null || !Visible(target.transform))
                     return NotFound(arg);
                 bool delivered = command == "press" ? Engine.PointerClick(target) : Engine.PointerDown(target);
                 if (!delivered)
@@ -117,7 +117,16 @@ public static class Program
 
     static bool NotFound(string name)
     {
-        Console.WriteLine("No active object " + name + ".");
+        Console.WriteLine("No object " + name + " on the screen.");
+        return true;
+    }
+
+    /// <summary>On the screen: neither it nor a parent is off the screen, faded out or shrunk to nothing.</summary>
+    static bool Visible(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (Hidden(t))
+                return false;
         return true;
     }
 
@@ -199,6 +208,8 @@ public static class Program
     {
         CanvasGroup group = t.GetComponent<CanvasGroup>();
         if (group != null && group.alpha <= 0.01f)
+            return true;
+        if (t.localScale.x == 0f || t.localScale.y == 0f)
             return true;
         if (t is RectTransform && t.parent != null)
         {
