@@ -48,12 +48,11 @@ namespace DG.Tweening
             s_Tweens.Add(tween);
         }
 
-        /// <summary>Makes the "[DOTween]" object, again after the engine was reset.</summary>
+        /// <summary>Makes the "[DOTween]" object on first use.</summary>
         static void EnsureRunner()
         {
-            if (s_Runner != null && Engine.DontDestroyScene.roots.Contains(s_Runner.gameObject))
+            if (s_Runner != null)
                 return;
-            s_Tweens.Clear();
             GameObject go = new GameObject("[DOTween]");
             s_Runner = go.AddComponent<DOTweenComponent>();
             UnityEngine.Object.DontDestroyOnLoad(go);

@@ -25,17 +25,14 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
+        Verbose = 1,
         ErrorsOnly
     }
 
     public enum RotateMode
     {
         // Each axis turns the short way (at most 180 degrees) to the end angles.
-        Fast,
-        // Each axis turns by the full difference of the angles, beyond 360 degrees if need be.
-        FastBeyond360
+        Fast
     }
 
     /// <summary>A tween or a sequence: timing, loops, ease and the completion callback.</summary>

@@ -6,7 +6,7 @@
 // out; Pause, Stop and SeekTo act on the play position. A rooted or file:// path must exist (else
 // the player goes to ERROR and logs it); a bare name is one of the game's bundled movies, looked
 // for under StreamingAssets but played for ClipLength even when it is not there. Not done here:
-// reading the file's real length, pictures, sound (the volume is only kept), looping, streaming.
+// reading the file's real length, pictures, sound (the volume is ignored), looping, streaming.
 using System;
 using System.Collections;
 using System.IO;
@@ -40,27 +40,15 @@ public class MediaPlayerCtrl : MonoBehaviour
     MEDIAPLAYER_STATE m_State = MEDIAPLAYER_STATE.NOT_READY;
     string m_LoadedFile;
     string m_LastFileName;
-    long m_FileBytes = -1;
     int m_ReadyFrame = -1;
     int m_PlayFrame;
     bool m_PlayWhenReady;
     bool m_FirstFrameShown;
     double m_PositionMs;
-    float m_Volume = 1f;
 
     public MEDIAPLAYER_STATE State { get { return m_State; } }
 
-    /// <summary>The path of the loaded movie (null when none).</summary>
-    public string LoadedFile { get { return m_LoadedFile; } }
-
-    /// <summary>The size of the loaded file, or -1 for a bundled movie that is not on disk.</summary>
-    public long LoadedFileBytes { get { return m_FileBytes; } }
-
-    public int PositionMs { get { return (int)Math.Round(m_PositionMs); } }
-
     public int DurationMs { get { return (int)Math.Round(ClipLength * 1000.0); } }
-
-    public float Volume { get { return m_Volume; } }
 
     void Start()
     {
@@ -121,7 +109,6 @@ public class MediaPlayerCtrl : MonoBehaviour
         m_strFileName = strFileName;
         m_LastFileName = strFileName;
         m_LoadedFile = null;
-        m_FileBytes = -1;
         m_PositionMs = 0;
         m_FirstFrameShown = false;
         m_PlayWhenReady = false;
@@ -137,11 +124,7 @@ public class MediaPlayerCtrl : MonoBehaviour
         bool bundled = !Path.IsPathRooted(path);
         if (bundled)
             path = Path.Combine(Application.streamingAssetsPath, path);
-        if (File.Exists(path))
-        {
-            m_FileBytes = new FileInfo(path).Length;
-        }
-        else if (!bundled)
+        if (!File.Exists(path) && !bundled)
         {
             m_State = MEDIAPLAYER_STATE.ERROR;
             Debug.LogError("MediaPlayerCtrl: no video file at " + path);
@@ -202,7 +185,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public void SetVolume(float fVolume)
     {
-        m_Volume = Mathf.Clamp01(fVolume);
     }
 
     /// <summary>Forgets the loaded movie (m_strFileName is kept, so it is not loaded again by itself).</summary>
@@ -210,7 +192,6 @@ public class MediaPlayerCtrl : MonoBehaviour
     {
         m_State = MEDIAPLAYER_STATE.NOT_READY;
         m_LoadedFile = null;
-        m_FileBytes = -1;
         m_ReadyFrame = -1;
         m_PlayWhenReady = false;
         m_FirstFrameShown = false;

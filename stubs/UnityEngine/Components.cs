@@ -10,8 +10,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -45,14 +43,10 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point }
-
     public class Light : Behaviour
     {
         public float intensity = 1f;
         public float shadowStrength = 1f;
-        public Color color = Color.white;
-        public LightType type = LightType.Directional;
     }
 
     public class Shader : Object
@@ -76,10 +70,7 @@ namespace UnityEngine
             textures = new Dictionary<string, Texture>(source.textures);
         }
 
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-        public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
-        public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
 
         public void Lerp(Material start, Material end, float t)
         {
@@ -114,7 +105,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class Mesh : Object
     {
@@ -135,12 +125,10 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class AudioClip : Object
     {
-        public float length = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -148,15 +136,12 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
-        public bool playOnAwake;
         public bool isPlaying { get; private set; }
         /// <summary>The clips started, in order (nothing is heard here).</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
 
         public void Play() { isPlaying = clip != null; if (clip != null) played.Add(clip); }
         public void PlayOneShot(AudioClip c) { if (c != null) played.Add(c); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
     }
@@ -164,7 +149,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     /// <summary>Records the parameters the game sets; no clip plays, so animation events come from the host.</summary>
@@ -172,15 +156,10 @@ namespace UnityEngine
     {
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> triggers = new List<string>();
-        public float speed = 1f;
 
         public void SetTrigger(string name) { triggers.Add(name); parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
-        public void Play(string stateName) { triggers.Add(stateName); }
     }
 
     public class Canvas : Behaviour
@@ -192,12 +171,11 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum ForceMode { Impulse = 1, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None, Interpolate }
 
     public class Rigidbody : Component
     {
@@ -217,30 +195,18 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
     }
-
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-    }
-
-    public class MeshCollider : Collider { }
 
     public class Collision
     {
         readonly GameObject m_Other;
         public Collision(GameObject other) { m_Other = other; }
         public GameObject gameObject { get { return m_Other; } }
-        public Transform transform { get { return m_Other.transform; } }
-        public Collider collider { get { return m_Other.GetComponent<Collider>(); } }
-        public Vector3 relativeVelocity;
     }
 
     public struct RaycastHit
@@ -254,7 +220,6 @@ namespace UnityEngine
     public static class Physics
     {
         internal static GameObject s_PointerTarget;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         /// <summary>Hits the collider the host's last tap was over, when it is active; nothing else is simulated.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)

@@ -16,7 +16,6 @@ namespace UnityEngine
     internal sealed class SceneData
     {
         public string name;
-        public int buildIndex = -1;
         public bool loaded;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
@@ -25,12 +24,8 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Engine.s_Time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
-        public static float timeSinceLevelLoad { get { return (float)Engine.s_Time; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.s_Time; } }
         public static int frameCount { get { return Engine.s_Frame; } }
-        public static float timeScale = 1f;
     }
 
     public class YieldInstruction { }
@@ -42,7 +37,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -55,8 +49,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -69,7 +61,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
@@ -257,30 +248,6 @@ namespace UnityEngine
         public static void Quit()
         {
             PlayerPrefs.Save();
-        }
-
-        /// <summary>Forgets every scene, object, routine and setting in memory (a fresh engine).</summary>
-        public static void Reset()
-        {
-            foreach (SceneData s in s_Loaded)
-                foreach (GameObject go in s.roots.ToArray())
-                    DestroyNow(go);
-            s_Loaded.Clear();
-            DontDestroyScene.roots.Clear();
-            s_Behaviours.Clear();
-            s_Deferred.Clear();
-            s_Coroutines.Clear();
-            s_Invokes.Clear();
-            s_Destroys.Clear();
-            s_SceneOps.Clear();
-            s_InputEvents.Clear();
-            s_Web.Clear();
-            s_ActiveScene = null;
-            s_Time = 0;
-            s_Frame = 0;
-            Input.Clear();
-            PlayerPrefs.Forget();
-            SceneManager.ClearEvents();
         }
 
         // ---- objects ----
@@ -647,7 +614,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            Coroutine co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -796,7 +763,7 @@ namespace UnityEngine
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData s in s_Loaded.ToArray())
                     UnloadNow(s, null);
-            SceneData scene = new SceneData { name = name, buildIndex = s_Builders[name].Key };
+            SceneData scene = new SceneData { name = name };
             s_Building = scene;
             DeferAwake = true;
             try

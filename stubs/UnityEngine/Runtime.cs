@@ -39,26 +39,17 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = "i:" + value.ToString(CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Values[key] = "f:" + value.ToString("R", CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Values[key] = "s:" + value; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
             Dictionary<string, string> values = Values;
             File.WriteAllText(s_Path, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
-        }
-
-        internal static void Forget()
-        {
-            s_Values = null;
         }
     }
 
@@ -75,7 +66,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
         public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
         public static void LogException(Exception exception) { Write("Exception: ", exception, LogType.Exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
     }
 
     public class TextAsset : Object
@@ -83,7 +73,6 @@ namespace UnityEngine
         readonly string m_Text;
         public TextAsset(string text) { m_Text = text; }
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
     }
 
     public static class Resources
@@ -116,8 +105,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture : Object
     {
@@ -139,8 +127,6 @@ namespace UnityEngine
             m_Height = height;
             m_Pixels = new Color[width * height];
         }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         /// <summary>The PNG or JPEG bytes last loaded, as they were given.</summary>
         public byte[] EncodedBytes { get { return m_Encoded; } }
@@ -288,12 +274,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -310,19 +294,13 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        Alpha1 = 49, Alpha2,
+        RightArrow = 275, LeftArrow
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     /// <summary>Keys, mouse and touches for this frame, as the host set them.</summary>
@@ -334,24 +312,13 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
 
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_MouseDown; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
 
         internal static void EndFrame()
         {
             s_MouseDown = false;
             s_KeysDown.Clear();
-        }
-
-        internal static void Clear()
-        {
-            EndFrame();
-            mousePosition = Vector3.zero;
-            touches = new Touch[0];
         }
     }
 

@@ -23,8 +23,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_Data == null ? null : m_Data.name; } }
         public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
-        public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
-        public bool IsValid() { return m_Data != null; }
         public GameObject[] GetRootGameObjects() { return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray(); }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
@@ -38,24 +36,12 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCount { get { return Engine.s_Loaded.Count; } }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(Engine.s_Loaded[index]);
-        }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (SceneData s in Engine.s_Loaded)
                 if (s.name == name)
                     return new Scene(s);
             return new Scene(null);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(Engine.s_ActiveScene);
         }
 
         public static bool SetActiveScene(Scene scene)
@@ -91,20 +77,14 @@ namespace UnityEngine.SceneManagement
         {
             sceneUnloaded?.Invoke(scene);
         }
-
-        internal static void ClearEvents()
-        {
-            sceneLoaded = null;
-            sceneUnloaded = null;
-        }
     }
 }
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage { Danish = 7, English = 10, Unknown = 43 }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning = 2, Log, Exception }
 
     public static class Application
     {
@@ -125,7 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         public static SystemLanguage systemLanguage
@@ -143,25 +122,15 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-        public static bool isMobilePlatform { get { return false; } }
-
-        /// <summary>Opened URLs are only recorded; there is no browser or other app here.</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-
+        /// <summary>Opened URLs are only logged; there is no browser or other app here.</summary>
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
             Debug.Log("Application.OpenURL: " + url);
         }
 
         public static void LoadLevel(int index)
         {
             SceneManagement.SceneManager.LoadSceneAsync(index, SceneManagement.LoadSceneMode.Single);
-        }
-
-        public static void Quit()
-        {
-            Engine.Quit();
         }
 
         internal static void RaiseLog(string message, string stackTrace, LogType type)
@@ -173,7 +142,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
@@ -186,11 +154,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
             m_Persistent.Add(new KeyValuePair<Object, KeyValuePair<string, object>>(target, new KeyValuePair<string, object>(methodName, argument)));
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return m_Persistent.Count;
         }
 
         // A call without an argument of its own gets the event's argument, as a dynamic call does.
@@ -218,54 +181,25 @@ namespace UnityEngine.Events
             copy.m_Persistent = new List<KeyValuePair<Object, KeyValuePair<string, object>>>();
             foreach (KeyValuePair<Object, KeyValuePair<string, object>> call in m_Persistent)
                 copy.m_Persistent.Add(new KeyValuePair<Object, KeyValuePair<string, object>>((Object)remap(call.Key), call.Value));
-            copy.CopyListeners();
             return copy;
         }
-
-        protected abstract void CopyListeners();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
         public void Invoke()
         {
             InvokePersistent(null);
-            foreach (UnityAction call in m_Calls.ToArray())
-                call();
-        }
-
-        protected override void CopyListeners()
-        {
-            m_Calls = new List<UnityAction>(m_Calls);
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
-            foreach (UnityAction<T0> call in m_Calls.ToArray())
-                call(arg0);
-        }
-
-        protected override void CopyListeners()
-        {
-            m_Calls = new List<UnityAction<T0>>(m_Calls);
         }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -47,7 +46,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, UpperCenter }
 }
 
 namespace UnityEngine.UI
@@ -55,7 +54,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
@@ -64,20 +62,16 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
         public TextAnchor alignment;
-        public int fontSize = 14;
     }
 
     public class Selectable : UIBehaviour
@@ -149,8 +143,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool isFocused { get { return m_Focused; } }
-
         public override void Select()
         {
             ActivateInputField();
@@ -192,7 +184,6 @@ namespace UnityEngine.UI
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public static class LayoutRebuilder
     {

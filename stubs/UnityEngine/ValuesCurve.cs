@@ -66,64 +66,6 @@ namespace UnityEngine
             SetKeys(keys);
         }
 
-        // A copy of the keys; assigning replaces them all.
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { SetKeys(value); }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Count; }
-        }
-
-        // Inserts the key in time order and returns its index, or -1 if a key already has that time.
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Count && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        // Adds a key with smooth tangents: the mean of the slopes to its neighbours
-        // (the slope to the only neighbour at an end; flat if it is the only key).
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index < 0)
-            {
-                return index;
-            }
-            float slope = 0f;
-            bool hasPrevious = index > 0;
-            bool hasNext = index < m_Keys.Count - 1;
-            float previousSlope = hasPrevious ? Slope(m_Keys[index - 1], m_Keys[index]) : 0f;
-            float nextSlope = hasNext ? Slope(m_Keys[index], m_Keys[index + 1]) : 0f;
-            if (hasPrevious && hasNext)
-            {
-                slope = (previousSlope + nextSlope) * 0.5f;
-            }
-            else if (hasPrevious)
-            {
-                slope = previousSlope;
-            }
-            else if (hasNext)
-            {
-                slope = nextSlope;
-            }
-            m_Keys[index] = new Keyframe(time, value, slope, slope);
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             int count = m_Keys.Count;
@@ -197,11 +139,6 @@ namespace UnityEngine
             {
                 m_Keys.Add(sorted[order[i]]);
             }
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            return (b.value - a.value) / (b.time - a.time);
         }
 
         // Cubic Hermite on s = 0..1 across the span; the tangents are per time unit, so they are

@@ -20,28 +20,10 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public float x
-        {
-            get { return m_X; }
-            set { m_X = value; }
-        }
-
-        public float y
-        {
-            get { return m_Y; }
-            set { m_Y = value; }
-        }
-
         public float width
         {
             get { return m_Width; }
             set { m_Width = value; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
         }
 
         // Setting a min edge keeps the opposite edge where it was; setting a max edge changes the size.
@@ -79,16 +61,6 @@ namespace UnityEngine
             set { m_Height = value - m_Y; }
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(m_X, m_Y); }
-            set
-            {
-                m_X = value.x;
-                m_Y = value.y;
-            }
-        }
-
         public Vector2 size
         {
             get { return new Vector2(m_Width, m_Height); }
@@ -99,37 +71,10 @@ namespace UnityEngine
             }
         }
 
-        // Moving the center keeps the size.
-        public Vector2 center
-        {
-            get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
-            set
-            {
-                m_X = value.x - m_Width / 2f;
-                m_Y = value.y - m_Height / 2f;
-            }
-        }
-
-        // Min edges are inside, max edges are not.
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
         // Uses x and y only.
         public bool Contains(Vector3 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.Equals(rhs);
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs)
-        {
-            return !lhs.Equals(rhs);
         }
 
         public bool Equals(Rect other)
@@ -171,17 +116,6 @@ namespace UnityEngine
         {
             get { return m_Origin; }
             set { m_Origin = value; }
-        }
-
-        public Vector3 direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value.normalized; }
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
         }
 
         public override string ToString()

@@ -36,26 +36,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0f, 0f); }
-        }
-
-        public static Vector2 one
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
-        public float sqrMagnitude
-        {
-            get { return x * x + y * y; }
-        }
-
-        public float magnitude
-        {
-            get { return MathF.Sqrt(x * x + y * y); }
-        }
-
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -72,45 +52,9 @@ namespace UnityEngine
             return new Vector2(v.x, v.y);
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
         public static Vector2 operator -(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static Vector2 operator -(Vector2 a)
-        {
-            return new Vector2(-a.x, -a.y);
-        }
-
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator *(float d, Vector2 a)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator /(Vector2 a, float d)
-        {
-            return new Vector2(a.x / d, a.y / d);
-        }
-
-        // Unity compares vectors approximately: equal when the difference is shorter than 1e-5.
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            return (a - b).sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Vector2 other)
@@ -177,11 +121,6 @@ namespace UnityEngine
             get { return new Vector3(0f, -1f, 0f); }
         }
 
-        public static Vector3 left
-        {
-            get { return new Vector3(-1f, 0f, 0f); }
-        }
-
         public static Vector3 right
         {
             get { return new Vector3(1f, 0f, 0f); }
@@ -190,11 +129,6 @@ namespace UnityEngine
         public static Vector3 forward
         {
             get { return new Vector3(0f, 0f, 1f); }
-        }
-
-        public static Vector3 back
-        {
-            get { return new Vector3(0f, 0f, -1f); }
         }
 
         public float sqrMagnitude
@@ -221,11 +155,6 @@ namespace UnityEngine
                 return value / length;
             }
             return zero;
-        }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
         }
 
         public void Scale(Vector3 scale)
@@ -293,16 +222,6 @@ namespace UnityEngine
             return current + delta / distance * maxDistanceDelta;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float squareLength = Dot(onNormal, onNormal);
-            if (squareLength < Mathf.Epsilon)
-            {
-                return zero;
-            }
-            return onNormal * (Dot(vector, onNormal) / squareLength);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -319,11 +238,6 @@ namespace UnityEngine
         }
 
         public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public byte[] body;
         public string error;
         public bool networkError;
-        public long code;
     }
 
     internal static class WebClient
@@ -35,7 +34,6 @@ namespace UnityEngine
                 {
                     string path = new Uri(url).LocalPath;
                     r.body = await File.ReadAllBytesAsync(path);
-                    r.code = 200;
                     return r;
                 }
                 HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -59,7 +57,6 @@ namespace UnityEngine
                 using (HttpResponseMessage resp = await s_Client.SendAsync(req))
                 {
                     r.body = await resp.Content.ReadAsByteArrayAsync();
-                    r.code = (long)resp.StatusCode;
                     if (!resp.IsSuccessStatusCode)
                         r.error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
@@ -76,33 +73,19 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         WebResult m_Result;
-        readonly string m_Url;
 
         public WWW(string url) : this(url, null, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_Url = url;
             WebClient.Start(url, postData, headers, r => m_Result = r);
         }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return m_Result != null; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return m_Result == null ? null : m_Result.error; } }
         public byte[] bytes { get { return m_Result == null || m_Result.body == null ? new byte[0] : m_Result.body; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(2, 2);
-                t.LoadImage(bytes);
-                return t;
-            }
-        }
 
         public void Dispose() { }
     }
@@ -114,10 +97,7 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
-        public string text { get { return m_Data == null ? null : System.Text.Encoding.UTF8.GetString(m_Data); } }
     }
-
-    public class DownloadHandlerBuffer : DownloadHandler { }
 
     public class DownloadHandlerTexture : DownloadHandler
     {
@@ -141,17 +121,11 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public string url;
-        public string method = "GET";
         public DownloadHandler downloadHandler;
         AsyncOperation m_Operation;
         bool m_Aborted;
 
         public UnityWebRequest(string url) { this.url = url; }
-
-        public static UnityWebRequest Get(string url)
-        {
-            return new UnityWebRequest(url) { downloadHandler = new DownloadHandlerBuffer() };
-        }
 
         public static UnityWebRequest GetTexture(string url)
         {
@@ -161,7 +135,6 @@ namespace UnityEngine.Networking
         public bool isDone { get { return m_Operation != null && m_Operation.isDone; } }
         public bool isError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
         public AsyncOperation Send()
@@ -174,7 +147,6 @@ namespace UnityEngine.Networking
                     return;
                 isError = r.networkError;
                 error = r.error;
-                responseCode = r.code;
                 if (downloadHandler != null)
                     downloadHandler.m_Data = r.body;
                 op.Complete();
