@@ -442,7 +442,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
         {
-            GameObject go = (GameObject)FormatterlessCopy(source);
+            GameObject go = new GameObject(source);
             map[source] = go;
             foreach (Component c in source.m_Components)
             {
@@ -470,24 +470,6 @@ namespace UnityEngine
                 cc.transform.m_Parent = go.transform;
                 go.transform.m_Children.Add(cc.transform);
             }
-            return go;
-        }
-
-        static GameObject FormatterlessCopy(GameObject source)
-        {
-            SceneData building = s_Building;
-            s_Building = null;
-            SceneData active = s_ActiveScene;
-            s_ActiveScene = null;
-            List<SceneData> loaded = new List<SceneData>(s_Loaded);
-            s_Loaded.Clear();
-            GameObject go = new GameObject(source.name);
-            s_Loaded.AddRange(loaded);
-            s_ActiveScene = active;
-            s_Building = building;
-            go.m_Components.Clear();
-            go.m_ActiveSelf = source.m_ActiveSelf;
-            go.tag = source.tag;
             return go;
         }
 

@@ -157,6 +157,14 @@ namespace UnityEngine
                     AddComponent(t);
         }
 
+        /// <summary>A bare copy for Instantiate: name, active flag and tag, no components, in no scene.</summary>
+        internal GameObject(GameObject source)
+        {
+            name = source.name;
+            m_ActiveSelf = source.m_ActiveSelf;
+            tag = source.tag;
+        }
+
         public Transform transform { get { return m_Transform; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
