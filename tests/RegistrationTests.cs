@@ -67,6 +67,20 @@ public class RegistrationTests
         Assert.Contains("NewRegistrationCardText: \"Sorry, we could not find those codes.\"", screens[2]);
         Assert.Single(Visit.Profiles(folder).Split("\"NAME\"").Skip(1));
     }
+
+    [Fact]
+    public void TheTicketRowUnfoldsSoTheTicketCodeRegistersAVisitorInBothEntries()
+    {
+        string folder = Player.NewDataFolder();
+        string Ticket(string entry, string ticket, string field, string code) => $"press {entry}ShowTicketButton; wait 1; down {entry}TicketCode; "
+            + $"type {entry}TicketCode {ticket}; wait 1; down {entry}{field}; type {entry}{field} {code}; wait 1; press {entry}RegisterButton; ";
+        Player.Run(folder, Visit.Instructions + Ticket("First", "T1P4L6Z8B", "WristbandCode", "W9C7V2X5D") + "wait 6; press AddUserButton; wait 1; "
+            + Ticket("New", "T7K2M9Q4A", "BrickCode", "S6D2F8H4J") + "wait 4");
+        string profiles = Visit.Profiles(folder);
+
+        Assert.Contains("\"NAME\":\"Bo\",\"PIN_ORDER\":\"T1P4L6Z8B\",\"PIN_VISITOR\":\"W9C7V2X5D\"", profiles);
+        Assert.Contains("\"NAME\":\"Anna\",\"PIN_ORDER\":\"T7K2M9Q4A\"", profiles);
+    }
 }
 
 [Collection("game")]

@@ -223,9 +223,12 @@ public static class PersonalScene
         GameObject ticketRow = Make.UI(p + "TicketRow", layout.transform, 0f, 0f, 600f, 140f);
         InputField ticket = CodeField(p + "TicketCode", ticketRow.transform, 0f, RegistrationTypes.TICKET, rc);
         rc.layoutTicketObject = ticketRow.GetComponent<RectTransform>();
-        // The ticket fold-out is an animation in the game; here the button shows the row itself.
+        // The ticket fold-out is an animation in the game; here the button leaves the row as its
+        // clip ends: shown, at full scale and at the height it has before Start folds it.
         Button showTicket = Btn(p + "ShowTicketButton", layout.transform, 0f, -150f, rc, "SetToTicketMode");
         Call(showTicket, ticketRow, "SetActive", true);
+        Call(showTicket, rc.layoutTicketObject, "set_localScale", Vector3.one);
+        Call(showTicket, rc.layoutTicketObject, "set_sizeDelta", rc.layoutTicketObject.sizeDelta);
         rc.layoutTicketButton = showTicket.GetComponent<RectTransform>();
 
         Image notComplete = Make.Image(p + "RegisterNotReady", layout.transform, 0f, -300f, 400f, 80f);

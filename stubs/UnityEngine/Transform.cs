@@ -191,7 +191,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta = new Vector2(100f, 100f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Rect rect
