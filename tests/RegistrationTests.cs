@@ -12,11 +12,14 @@ static class Visit
     /// <summary>From the start: leave the intro and open the first visitor's code entry.</summary>
     public const string Instructions = "press ExitIntroButton; wait 4; press PersonalMenuButton; wait 1.5; press InstructionsStartButton; wait 1; ";
 
+    /// <summary>One code typed into a code field.</summary>
+    public static string Code(string field, string code) => $"down {field}; type {field} {code}; wait 1; ";
+
     /// <summary>The wristband and six-brick codes typed into the fields of the code entry First or New.</summary>
     public static string Codes(string entry, string codes)
     {
         string[] c = codes.Split(' ');
-        return $"down {entry}WristbandCode; type {entry}WristbandCode {c[0]}; wait 1; down {entry}BrickCode; type {entry}BrickCode {c[1]}; wait 1; ";
+        return Code(entry + "WristbandCode", c[0]) + Code(entry + "BrickCode", c[1]);
     }
 
     /// <summary>A first visitor registered from the start; ends on the users list.</summary>
@@ -72,8 +75,8 @@ public class RegistrationTests
     public void TheTicketRowUnfoldsSoTheTicketCodeRegistersAVisitorInBothEntries()
     {
         string folder = Player.NewDataFolder();
-        string Ticket(string entry, string ticket, string field, string code) => $"press {entry}ShowTicketButton; wait 1; down {entry}TicketCode; "
-            + $"type {entry}TicketCode {ticket}; wait 1; down {entry}{field}; type {entry}{field} {code}; wait 1; press {entry}RegisterButton; ";
+        string Ticket(string entry, string ticket, string field, string code) => $"press {entry}ShowTicketButton; wait 1; "
+            + Visit.Code(entry + "TicketCode", ticket) + Visit.Code(entry + field, code) + $"press {entry}RegisterButton; ";
         Player.Run(folder, Visit.Instructions + Ticket("First", "T1P4L6Z8B", "WristbandCode", "W9C7V2X5D") + "wait 6; press AddUserButton; wait 1; "
             + Ticket("New", "T7K2M9Q4A", "BrickCode", "S6D2F8H4J") + "wait 4");
         string profiles = Visit.Profiles(folder);
