@@ -471,6 +471,7 @@ public class ASLBrickAnimation : MonoBehaviour
 
 
             locList.Add(positions);
+            Destroy(anims[i]);
         }
 
     }
@@ -493,14 +494,14 @@ public class ASLBrickAnimation : MonoBehaviour
                     // y -435.
                     ASLBrickObject obj = new ASLBrickObject(i * BRICK_WIDTH - (6f * BRICK_WIDTH), j * BRICK_HEIGHT_NOSTUD - (4 * BRICK_HEIGHT_NOSTUD) +  BRICK_STUD_HEIGHT, 0, type); // store pattern position
 
-                    // Row 9 is one past the 9-pixel slice height, so this sample lies outside the
-                    // slice copied into img. Its red value picks the fly-in side: below 0.5 gives
-                    // movement 1 and above 0.5 gives -1. Exactly 0.5 leaves movement at 0.
-                    if (img.GetPixel(id, 9).r < 0.5f)
+                    // Row 8 is the last row of the 9-pixel slice. Its red value in column id picks
+                    // the fly-in side: below 0.5 gives movement 1 and above 0.5 gives -1. Exactly
+                    // 0.5 leaves movement at 0.
+                    if (img.GetPixel(id, 8).r < 0.5f)
                     {
                         obj.movement = 1;
                     }
-                    else if (img.GetPixel(id, 9).r > 0.5f)
+                    else if (img.GetPixel(id, 8).r > 0.5f)
                     {
                         obj.movement = -1;
                     }

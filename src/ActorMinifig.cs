@@ -65,11 +65,16 @@ public class ActorMinifig : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the figure to the origin and clears the lie pose so playback starts from the same
-	/// state as recording.
+	/// Returns the figure to the origin, stops its running action and clears the walk and lie
+	/// poses so playback starts from the same state as recording.
 	/// </summary>
 	public void Reset ()
 	{
+		StopAllCoroutines ();
+		m_Acting = false;
+		GetComponent<Animator> ().SetBool ("Turn Left", false);
+		GetComponent<Animator> ().SetBool ("Turn Right", false);
+		GetComponent<Animator> ().SetBool ("Walk", false);
 		transform.position = new Vector3 (0f, 0f, 0f);
 
 		if (m_Lying) {
@@ -201,7 +206,9 @@ public class ActorMinifig : MonoBehaviour
 
 		Animator t_Anim = GetComponent<Animator> ();
 
-		while (Vector3.Distance (transform.position, i_GO.transform.position) > 4f) {
+		// Only the distance across the floor counts, so a target above the figure, such as the
+		// risen heart, can still be reached.
+		while (Vector3.Distance (transform.position, new Vector3 (i_GO.transform.position.x, transform.position.y, i_GO.transform.position.z)) > 4f) {
 			Vector3 t_Forward = new Vector3 (transform.forward.x, 0f, transform.forward.z);
 			Vector3 t_Destination = new Vector3 ((i_GO.transform.position - transform.position).x, 0f, (i_GO.transform.position - transform.position).z);
 

@@ -161,9 +161,12 @@ public class BrickBuilder : BrickManager
 
 	override public void Completed()
 	{
-		// GameObject.Find sees only active objects, so this expects "Touch Indicator" to still be
-		// active.
-		GameObject.Find("Touch Indicator").SetActive(false);
+		// GameObject.Find sees only active objects, so an indicator already hidden is left alone.
+		GameObject t_TouchIndicator = GameObject.Find("Touch Indicator");
+		if (t_TouchIndicator != null)
+		{
+			t_TouchIndicator.SetActive(false);
+		}
 		
 		m_Minifig.GetComponent<Animator>().SetTrigger("Completed");
 		

@@ -114,6 +114,7 @@ public class BrickManager : MonoBehaviour
         else
         {
             Debug.Log("Skipped child with neither brick nor group component");
+            m_BuildStep++;
             return BuildBricks(Input.mousePosition);
         }
         m_BuildStep++;
@@ -564,28 +565,28 @@ public class BrickManager : MonoBehaviour
 
         for(int i = 0; i < m_BuildStep; i++ )
         {
-            BrickGroup t_Group = m_SuperGroup.transform.GetChild(i).gameObject.GetComponent<BrickGroup>();
+            Transform t_Group = m_SuperGroup.transform.GetChild(i);
             t_Group.transform.localPosition += new Vector3(0, -t_Amplitude * 2, 0);
         }
         yield return new WaitForFixedUpdate();
 
         for (int i = 0; i < m_BuildStep; i++)
         {
-            BrickGroup t_Group = m_SuperGroup.transform.GetChild(i).gameObject.GetComponent<BrickGroup>();
+            Transform t_Group = m_SuperGroup.transform.GetChild(i);
             t_Group.transform.localPosition += new Vector3(0, t_Amplitude * 2, 0);
         }
         yield return new WaitForFixedUpdate();
 
         for (int i = 0; i < m_BuildStep; i++)
         {
-            BrickGroup t_Group = m_SuperGroup.transform.GetChild(i).gameObject.GetComponent<BrickGroup>();
+            Transform t_Group = m_SuperGroup.transform.GetChild(i);
             t_Group.transform.localPosition += new Vector3(0, -t_Amplitude, 0);
         }
         yield return new WaitForFixedUpdate();
 
         for (int i = 0; i < m_BuildStep; i++)
         {
-            BrickGroup t_Group = m_SuperGroup.transform.GetChild(i).gameObject.GetComponent<BrickGroup>();
+            Transform t_Group = m_SuperGroup.transform.GetChild(i);
             t_Group.transform.localPosition += new Vector3(0, t_Amplitude, 0);
         }
     }
@@ -649,7 +650,10 @@ public class BrickManager : MonoBehaviour
     public virtual void Completed()
     {
         GameObject t_TouchIndicator = GameObject.Find("Touch Indicator");
-        t_TouchIndicator.SetActive(false);
+        if (t_TouchIndicator != null)
+        {
+            t_TouchIndicator.SetActive(false);
+        }
 
         if (RoomBackButton.Instance != null)
         {

@@ -25,11 +25,13 @@ public class BrickPhysicsSFX : MonoBehaviour
 	{
 		if(this.transform.position.y < 5.5f)
 		{
-			// Floor hits always play, skipping the 0.35 second throttle that limits brick-on-brick
-			// clicks.
+			// Floor hits always play once, skipping the 0.35 second throttle that limits
+			// brick-on-brick clicks.
 			if(i_Other.gameObject.name == "MD_floor")
 			{
 				m_SFXController.PlaySFX(SFXController.SFX.Drop, SFXController.SpecialClip.CAGreen);
+				m_TimeSinceLastClip = 0.0f;
+				return;
 			}
 			else if(m_TimeSinceLastClip < m_TimeBetweenClips)
 			{

@@ -86,8 +86,12 @@ public class Library : BrickManager
 
     public override void Completed()
     {
-        // Find returns null if no active object has this name, and this line would then throw.
-        GameObject.Find("Touch Indicator").SetActive(false);
+        // Find returns null if no active object has this name; the indicator is then left alone.
+        GameObject t_TouchIndicator = GameObject.Find("Touch Indicator");
+        if (t_TouchIndicator != null)
+        {
+            t_TouchIndicator.SetActive(false);
+        }
         m_Minifig.GetComponent<Animator>().SetTrigger("Completed");
         m_ActiveLibrary.GetComponent<AnimatedConstruction>().m_Skeleton.GetComponent<Animator>().SetTrigger("Completed");
         m_Book.GetComponent<Animator>().SetTrigger("Completed");

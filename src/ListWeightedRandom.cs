@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Each pick halves the chosen weight and multiplies every other weight by 5, so recent picks
-/// become far less likely to repeat. Example: weights 1,1 go to 0.5,5 after one pick. Weights grow
-/// with no limit over many calls.
+/// become far less likely to repeat. The new weights are divided by the old total, so they stay
+/// finite over many calls. Example: weights 1,1 go to 0.25,2.5 after one pick.
 /// </summary>
 public class ListWeightedRandom<T>
 {
@@ -38,6 +38,7 @@ public class ListWeightedRandom<T>
         }
 
         float random = Random.Range(0.0f, weights);
+        float total = weights;
 
         weights = 0;
 
@@ -53,11 +54,11 @@ public class ListWeightedRandom<T>
             {
                 chosen = pair.Key;
                 foundOne = true;
-                newWeights.Add(pair.Key, pair.Value / 2);
+                newWeights.Add(pair.Key, pair.Value / 2 / total);
             }
 			else
             {
-				newWeights.Add(pair.Key, pair.Value * 5);
+				newWeights.Add(pair.Key, pair.Value * 5 / total);
             }
         }
 

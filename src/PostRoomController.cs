@@ -63,7 +63,7 @@ public class PostRoomController : MonoBehaviour {
 
 	[ContextMenu("Test Recolor")]
 	void Mock() {
-		RecolorBricks(null, null);
+		RecolorBricks(UnityUtilities.CurrentRoomSettings.GetColorScheme(), UnityUtilities.CurrentRoomSettings.GetIcon());
 	}
 
 	// Update is called once per frame
@@ -130,15 +130,15 @@ public class PostRoomController : MonoBehaviour {
 		if (brickIntroAnimationDone) {
 			Color transparent = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 			Coroutine paginatorRoutine = UnityUtilities.StartTimedRoutine(this, 0.5f, (float progress) => {
-				// Fades out the old page dot, then swaps which dot is active and starts a second
-				// fade.
+				// Fades out the old page dot, then swaps which dot is active and fades the new one
+				// in.
 				paginator[lastState].color = Color.Lerp(Color.white, transparent, progress);
 
 				if (progress == 1.0f) {
 					paginator[lastState].gameObject.SetActive(false);
 					paginator[backgroundState].gameObject.SetActive(true);
 					paginatorRoutine = UnityUtilities.StartTimedRoutine(this, 0.5f, (float progress2) => {
-						paginator[lastState].color = Color.Lerp(transparent, Color.white, progress);
+						paginator[backgroundState].color = Color.Lerp(transparent, Color.white, progress2);
 					});
 				}
 			});

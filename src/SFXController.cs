@@ -103,9 +103,8 @@ public class SFXController : MonoBehaviour
             m_PlayingSparkle = true;
             this.GetComponent<AudioSource>().pitch = 1f;
             this.GetComponent<AudioSource>().PlayOneShot(this.m_SparkleClip);
-            // The delayed callback is empty, so this path never clears m_PlayingSparkle. Only the
-            // RoomUnlocked reset clears it.
-            UnityUtilities.ExecuteAfterDelay(this, 10f, delegate { });
+            // Random pitch stays off for 10 seconds while the sparkle clip plays.
+            UnityUtilities.ExecuteAfterDelay(this, 10f, delegate { m_PlayingSparkle = false; });
         }
     }
 

@@ -67,7 +67,7 @@ public class StoryLab : BrickManager
 		// Random.Range with int bounds excludes the max, so the genre is Action, Horror or Love,
 		// never None.
 		m_Genre = (FilmGenre)Random.Range (1, 4);
-		m_Minifig.GetComponent<ActorMinifig> ().SetGenre (FilmGenre.Horror);
+		m_Minifig.GetComponent<ActorMinifig> ().SetGenre (m_Genre);
 	}
 
 	protected override void Update ()

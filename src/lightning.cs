@@ -20,6 +20,7 @@ public class lightning : MonoBehaviour {
 	void Update () {
 		if (controllerAmount.transform.localScale.z <= 0.25f) {
 			objOne.localScale = new Vector3(0.0f,0.0f,0.0f);
+			lightMat.color = new Color (0.0f, 0.0f, 0.0f, 1.0f);
 		} else if (timerActive == 0) {
 			// Flag keeps one timer coroutine running at a time; the timer clears it when done.
 			timerActive = 1;

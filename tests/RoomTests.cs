@@ -199,3 +199,228 @@ public sealed class RoomCompletionRuleTests : IDisposable
         Assert.True(home.imageScroller.middleObj.GetComponentsInChildren<Image>()[4].color == Color.white);
     }
 }
+
+/// <summary>
+/// The parts of the rooms that the start program's rooms do not reach (the story lab's figure and
+/// lights, the ray rotator, the weighted pick, build steps the rooms do not hold), made in the game
+/// of this process. What a test makes is destroyed after it.
+/// </summary>
+[Collection("game")]
+public sealed class RoomPartTests : IDisposable
+{
+    readonly HashSet<GameObject> m_Before = new HashSet<GameObject>(Engine.LoadedRoots());
+    readonly HomeScreenRoom m_SavedRoom = UnityUtilities.CurrentRoomSettings;
+
+    public RoomPartTests(GameFixture game)
+    {
+        UnityUtilities.CurrentRoomSettings = HomeScreenController.Instance.roomSettings[1];
+    }
+
+    public void Dispose()
+    {
+        UnityUtilities.CurrentRoomSettings = m_SavedRoom;
+        foreach (GameObject go in Engine.LoadedRoots().Where(go => !m_Before.Contains(go)).ToArray())
+            UnityEngine.Object.Destroy(go);
+        Engine.Step();
+    }
+
+    /// <summary>A room's manager that lets a test start its construction shake.</summary>
+    sealed class TestRoom : BrickManager
+    {
+        public int BuildStep => m_BuildStep;
+        public void Shake() => StartCoroutine(ShakeConstruction());
+    }
+
+    /// <summary>A room as RoomKit makes one, with these build steps and no touch indicator.</summary>
+    static TestRoom Room(params int[] steps)
+    {
+        RoomKit.Camera();
+        RoomKit.Sfx();
+        TestRoom room = RoomKit.Manager<TestRoom>(RoomKit.Minifig<Minifig>("Minifig", Vector3.zero).gameObject);
+        RoomKit.Bricks("Bricks", null, BrickManager.BuildMode.Normal, steps);
+        return room;
+    }
+
+    static ActorMinifig Actor()
+    {
+        ActorMinifig actor = RoomKit.Minifig<ActorMinifig>("Actor", Vector3.zero);
+        actor.m_Camera = Build.Object("FilmCamera");
+        actor.m_Rope = Build.Object("Rope", null, new Vector3(-10f, 0f, 0f));
+        actor.m_SpookyProp = Build.Object("Spooky prop", null, new Vector3(10f, 0f, 0f));
+        actor.m_Heart = Build.Object("Heart", null, new Vector3(2f, 0f, 0f));
+        Engine.Step();
+        return actor;
+    }
+
+    [Fact]
+    public void ATitleBrickFliesInFromTheSideTheLastRowOfItsPatternNamesAndIsThenDrawnBehind()
+    {
+        // One slice as the start program's title reads them; the last row is white under the 6x1 only.
+        Texture2D pattern = new Texture2D(12, 9);
+        int[] at = { 5, 4, 6, 6, 7, 3, 3, 3, 9, 5, 2, 2, 10, 2 };
+        Color[] colors = { Color.red, Color.blue, Color.green, Color.magenta, Color.cyan, new Color(1f, 1f, 0f, 1f), new Color(1f, 1f, 0f, 1f) };
+        for (int b = 0; b < colors.Length; b++)
+            pattern.SetPixel(at[b * 2], at[b * 2 + 1], colors[b]);
+        pattern.SetPixel(1, 8, Color.white);
+        pattern.Apply();
+        ASLBrickAnimation title = UnityEngine.Object.Instantiate(PostRoomController.Instance.titlePrefab).GetComponent<ASLBrickAnimation>();
+        title.brickPositionImg = pattern;
+        Engine.Step();
+
+        Assert.Same(title.sixByOne, title.transform.GetChild(0));
+        Assert.Same(title.smileyBrick, title.transform.GetChild(title.transform.childCount - 1));
+    }
+
+    [Fact]
+    public void ResettingTheStoryFigureStopsItsWalkAndTheRisingHeartAndTakesTheNextAction()
+    {
+        ActorMinifig actor = Actor();
+        Animator animator = actor.GetComponent<Animator>();
+        actor.Act(StoryLab.FilmAction.FindLove);
+        Engine.Run(1f);
+        actor.Act(StoryLab.FilmAction.MoveLeft);
+        Engine.Run(0.5f);
+
+        actor.Reset();
+        Engine.Run(1f);
+        Assert.Equal(new Vector3(2f, 0f, 0f), actor.m_Heart.transform.position);
+        Assert.DoesNotContain(true, new[] { "Walk", "Turn Left", "Turn Right" }.Select(k => animator.parameters[k]));
+        actor.Act(StoryLab.FilmAction.Jump);
+        Assert.Contains("Jump", animator.triggers);
+    }
+
+    [Fact]
+    public void TheStoryFigureReachesTheHeartAgainAfterItHasRisen()
+    {
+        ActorMinifig actor = Actor();
+        actor.Act(StoryLab.FilmAction.FindLove);
+        Engine.Run(9f);
+        Assert.Equal(20f, actor.m_Heart.transform.position.y, 2);
+
+        actor.Act(StoryLab.FilmAction.FindLove);
+        actor.Act(StoryLab.FilmAction.Jump);
+        Assert.Contains("Jump", actor.GetComponent<Animator>().triggers);
+    }
+
+    [Fact]
+    public void TheStoryFigureKeepsThePropsOfTheGenreTheLabPicked()
+    {
+        ActorMinifig actor = Actor();
+        GameObject[] props = { actor.m_Rope, actor.m_SpookyProp, actor.m_Heart };
+        StoryLab lab = RoomKit.Manager<StoryLab>(actor.gameObject);
+        RoomKit.Sfx();
+        Engine.Step();
+        int played = PlayerPrefs.GetInt("StoryLabTimesPlayed");
+        System.Reflection.FieldInfo genre = typeof(StoryLab).GetField("m_Genre", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        // The genre is picked at random each start: six starts give each genre a fair chance.
+        for (int i = 0; i < 6; i++)
+        {
+            Array.ForEach(props, p => p.SetActive(true));
+            lab.SendMessage("Start");
+            StoryLab.FilmGenre picked = (StoryLab.FilmGenre)genre.GetValue(lab);
+            Assert.Equal(new[] { StoryLab.FilmGenre.Action, StoryLab.FilmGenre.Horror, StoryLab.FilmGenre.Love }.Select(g => g == picked), props.Select(p => p.activeSelf));
+        }
+        PlayerPrefs.SetInt("StoryLabTimesPlayed", played);
+    }
+
+    [Fact]
+    public void AStepThatIsNeitherABrickNorAGroupIsSkippedForTheNextOne()
+    {
+        TestRoom room = Room(1, 1);
+        Build.Object("Marker", GameObject.Find("Bricks").transform).transform.SetSiblingIndex(0);
+        Engine.Step();
+
+        Assert.True(room.BuildBricks(Vector3.zero));
+        Assert.Equal(2, room.BuildStep);
+    }
+
+    [Fact]
+    public void TheConstructionShakesAfterASingleBrickStep()
+    {
+        TestRoom room = Room(1, 2);
+        Engine.Step();
+        room.BuildBricks(Vector3.zero);
+        Transform brick = GameObject.Find("Bricks").transform.GetChild(0);
+        float y = brick.localPosition.y;
+
+        room.Shake();
+        Assert.Equal(y - 0.3f, brick.localPosition.y, 4);
+    }
+
+    [Fact]
+    public void ARoomCompletesWithoutATouchIndicator()
+    {
+        TestRoom room = Room(1);
+        Engine.Step();
+        room.Completed();
+        Engine.Run(2.5f);
+
+        Assert.Contains("Completed", GameObject.Find("Minifig").GetComponent<Animator>().triggers);
+        Assert.Equal(8f, GameObject.Find("Camera").GetComponent<Camera>().orthographicSize, 3);
+    }
+
+    [Fact]
+    public void ALightGoesDarkWhenItsControllerDropsToAQuarter()
+    {
+        Transform controller = Build.Object("LightController").transform;
+        controller.localScale = new Vector3(1f, 1f, 0.9f);
+        GameObject projector = Build.Object("LightProjector");
+        projector.AddComponent<Projector>().material = Build.Material(Color.white);
+        lightning light = Build.Object("Lightning").AddComponent<lightning>();
+        light.controllerAmount = controller;
+        light.objOne = Build.Object("LightObject").transform;
+        light.lightProj = projector;
+        Engine.Run(0.5f);
+        System.Reflection.FieldInfo timerActive = typeof(lightning).GetField("timerActive", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        while ((int)timerActive.GetValue(light) != 0)
+            Engine.Step();
+        Assert.NotEqual(Color.black, projector.GetComponent<Projector>().material.color);
+
+        controller.localScale = new Vector3(1f, 1f, 0.25f);
+        Engine.Run(0.5f);
+        Assert.Equal(Color.black, projector.GetComponent<Projector>().material.color);
+        Assert.Equal(Vector3.zero, light.objOne.localScale);
+    }
+
+    [Fact]
+    public void TheRaysTurnAFullCircleASecondTheWayTheyGo()
+    {
+        RayRotator rays = Build.Object("Rays").AddComponent<RayRotator>();
+        rays.speed = 360f;
+        Engine.Run(0.5f);
+        Assert.InRange(rays.transform.eulerAngles.z, 170f, 190f);
+        Engine.Run(0.5f);
+        Assert.InRange(rays.transform.eulerAngles.z, 350f, 370f);
+    }
+
+    [Fact]
+    public void TheWeightedPickKeepsTakingEachValueOverManyPicks()
+    {
+        ListWeightedRandom<string> pick = new ListWeightedRandom<string>("a", "b");
+        string[] picks = Enumerable.Range(0, 300).Select(i => pick.GetRandomValue()).ToArray();
+        Assert.Contains("a", picks.Skip(200));
+        Assert.Contains("b", picks.Skip(200));
+    }
+
+    [Fact]
+    public void ThePostRoomScreensNewDotFadesInAtEachPictureRoundToTheFirst()
+    {
+        PostRoomController post = PostRoomController.Instance;
+        post.Activate(Build.BlankSprite(), new[] { Build.BlankSprite(), Build.BlankSprite() }, true);
+        Engine.Run(1f);
+        foreach (int dot in new[] { 1, 0 })
+        {
+            if (dot == 1)
+                post.BrickIntroAnimationDone();
+            else
+                post.ClickBackground();
+            Engine.Run(0.7f);
+            Assert.Equal((true, false), (post.paginator[dot].gameObject.activeSelf, post.paginator[1 - dot].gameObject.activeSelf));
+            Assert.InRange(post.paginator[dot].color.a, 0.1f, 0.9f);
+            Engine.Run(0.5f);
+            Assert.Equal(1f, post.paginator[dot].color.a);
+        }
+        post.Reset();
+    }
+}

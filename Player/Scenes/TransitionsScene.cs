@@ -135,7 +135,7 @@ public static class TransitionsScene
     /// <summary>
     /// The brick layouts, as ASLBrickAnimation reads them: 12x9 slices side by side, each with one
     /// pixel per brick (red 4x3, blue 6x1, green 4x1, magenta and cyan the 2x1s) and two yellow ones
-    /// (the smiley brick's two spots). Row 0 is left clear: the fly-in side is sampled there.
+    /// (the smiley brick's two spots). Row 8 is left clear: the fly-in side is sampled there.
     /// </summary>
     static Texture2D BrickPositions()
     {

@@ -32,7 +32,9 @@ namespace DG.Tweening
     public enum RotateMode
     {
         // Each axis turns the short way (at most 180 degrees) to the end angles.
-        Fast
+        Fast,
+        // The end angles are used as given, so a turn can go past 180 or 360 degrees.
+        FastBeyond360
     }
 
     /// <summary>A tween or a sequence: timing, loops, ease and the completion callback.</summary>

@@ -408,6 +408,11 @@ namespace UnityEngine
             Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutines(this, c => true);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time, -1f);
