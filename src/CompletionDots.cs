@@ -16,6 +16,8 @@ public class CompletionDots : MonoBehaviour
 
     public void Reset()
     {
+        // A pending delayed step of an earlier run is dropped.
+        StopAllCoroutines();
         progress = 0;
         title.enabled = true;
         dots[0].SetActive(false);
@@ -58,12 +60,15 @@ public class CompletionDots : MonoBehaviour
             dots[0].GetComponent<Animator>().SetTrigger("ExitButton");
             dots[1].GetComponent<Animator>().SetTrigger("ExitButton");
             dots[2].GetComponent<Animator>().SetTrigger("ExitButton");
-            // Deactivating in the same frame the Exit triggers are set means the exit animations
-            // can't play.
-            dots[0].SetActive(false);
-            dots[1].SetActive(false);
-            dots[2].SetActive(false);
-            dots[3].SetActive(false);
+            // The dots are deactivated 0.667 s after the Exit triggers, so the exit animations
+            // can play.
+            UnityUtilities.ExecuteAfterDelay(this, 0.667f, () =>
+            {
+                dots[0].SetActive(false);
+                dots[1].SetActive(false);
+                dots[2].SetActive(false);
+                dots[3].SetActive(false);
+            });
         }
 
         progress++;

@@ -34,6 +34,7 @@ public class FullscreenMemory : MonoBehaviour
 	private bool m_PlayingVideo;
 
 	private Coroutine m_DialoxRoutine;
+	private Coroutine m_DialoxHideRoutine;
 
     void Awake()
     {
@@ -320,6 +321,8 @@ public class FullscreenMemory : MonoBehaviour
 		// Reset timer, if still running
 		if (m_DialoxRoutine != null)
 			StopCoroutine(m_DialoxRoutine);
+		if (m_DialoxHideRoutine != null)
+			StopCoroutine(m_DialoxHideRoutine);
 
 		m_DialogText.text = message;
 
@@ -335,7 +338,7 @@ public class FullscreenMemory : MonoBehaviour
 
 		// If the dialox box should be activated, hide after 2.5 seconds
 		if (b)
-			this.ExecuteAfterDelay(2.5f, () => { SetDialoxBoxActive(false); });
+			m_DialoxHideRoutine = this.ExecuteAfterDelay(2.5f, () => { SetDialoxBoxActive(false); });
 	}
 
 

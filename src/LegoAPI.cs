@@ -224,9 +224,11 @@ public class LegoAPI : MonoBehaviour
 
     IEnumerator LoadStringRoutine(string url, System.Action<string> OnComplete)
     {
-        WWW webResult = BuildUrlRequest(url);
-        yield return webResult;
-        OnComplete(webResult.text);
+        using (WWW webResult = BuildUrlRequest(url))
+        {
+            yield return webResult;
+            OnComplete(webResult.text);
+        }
     }
 
     public void LoadSprite(string url, System.Action<UnityWebRequest> OnStart, System.Action<Sprite> OnComplete)
@@ -323,7 +325,7 @@ public class LegoAPI : MonoBehaviour
         return "{" +
                 ((!IsPinUsed(pinOrder)) ? string.Empty : "\"pinOrder\":\"" + pinOrder + "\"") +
                 ((!IsPinUsed(pinVisitor)) ? string.Empty : (((!IsPinUsed(pinOrder)) ? string.Empty : ",") + "\"pinVisitor\":\"" + pinVisitor + "\"")) +
-                ((!IsPinUsed(pinBrick)) ? string.Empty : ",\"pinVisitor6Brick\":\"" + pinBrick + "\"") +
+                ((!IsPinUsed(pinBrick)) ? string.Empty : (((!IsPinUsed(pinOrder) && !IsPinUsed(pinVisitor)) ? string.Empty : ",") + "\"pinVisitor6Brick\":\"" + pinBrick + "\"")) +
                 ((resultIDs == null) ? string.Empty : "," + BuildResultIDJson(resultIDs)) +
                "}";
     }
@@ -343,10 +345,10 @@ public class LegoAPI : MonoBehaviour
     private static string BuildResultIDJson(string[] resultIDs)
     {
         string json = "\"resultIds\":[";
-        foreach (var resultID in resultIDs)
+        for (int i = 0; i < resultIDs.Length; i++)
         {
-            json += "\"" + resultID + "\"";
-            if(!resultID.Equals(resultIDs[resultIDs.Length-1]))
+            json += "\"" + resultIDs[i] + "\"";
+            if(i != resultIDs.Length-1)
                 json+= ",";
         }
         json += "]";

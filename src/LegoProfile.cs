@@ -179,11 +179,10 @@ public class LegoProfile {
 
 	public static string SerializeDownloadedFiles(List<string> fileList) {
 		var entryList = new StringBuilder();
-		foreach (string entry in fileList) {
-			entryList.Append(entry);
-			// The separator is skipped by comparing values, not positions, so an entry equal to
-			// the last one also gets no ';' after it.
-			if (entry != fileList[fileList.Count - 1])
+		for (int i = 0; i < fileList.Count; i++) {
+			entryList.Append(fileList[i]);
+			// Every entry but the last one is followed by a ';'.
+			if (i != fileList.Count - 1)
 			{
 				entryList.Append(";");
 			}

@@ -90,8 +90,8 @@ public class LegoRoomDataFileVideo : ILegoRoomDataFile
 				DownloadTask = www;
 				yield return www.Send();
 
-				// The loop only ends once the bytes are read without an exception; if isError is
-				// set it never exits and onComplete is never called.
+				// The loop ends once the bytes are read, or on a request error or a failed write,
+				// which are logged; onComplete runs in every case.
 				while (true)
 				{
 					if (!www.isError)
@@ -112,9 +112,15 @@ public class LegoRoomDataFileVideo : ILegoRoomDataFile
 							break;
 						}catch (Exception)
 						{
-							Debug.Log("Vid load went wrong... retrying");
+							Debug.Log("Vid load went wrong");
+							break;
 						}
 
+					}
+					else
+					{
+						Debug.Log(www.error);
+						break;
 					}
 
 					yield return null;

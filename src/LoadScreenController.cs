@@ -77,11 +77,8 @@ public class LoadScreenController : MonoBehaviour
 		UnityUtilities.StartTimedRoutine(this, 1f, (progress) =>
 		{
 			Color transparentBlack = new Color(1f, 1f, 1f, 0f);
+			// The screen stays shown once black, so it keeps covering the screen.
 			image.color = Color.Lerp(transparentBlack, Color.black, progress);
-			// The object is deactivated at the end of the fade to black as well, so the black
-			// image never stays shown.
-			if (progress == 1)
-				gameObject.SetActive(false);
 		});
 	}
 }

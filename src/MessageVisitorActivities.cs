@@ -48,10 +48,19 @@ public class MessageVisitorActivities : IMessage<MessageVisitorActivitiesRespons
         Debug.Log(text);
 
 		JsonData json = null;
-		// An empty body leaves json null, which the response treats through
-		// LegoAPI.IsSuccesfullyLoaded.
+		// An empty body, or one that is not JSON, leaves json null, which the response treats
+		// through LegoAPI.IsSuccesfullyLoaded.
 		if (!String.IsNullOrEmpty(data.text))
-			json = JsonMapper.ToObject(data.text);
+		{
+			try
+			{
+				json = JsonMapper.ToObject(data.text);
+			}
+			catch (JsonException e)
+			{
+				Debug.Log(e.Message);
+			}
+		}
 
 		// CurrentRoutine is stopped and cleared before OnComplete, so the callback may start a new
 		// request.

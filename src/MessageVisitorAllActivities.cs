@@ -47,7 +47,16 @@ public class MessageVisitorAllActivities : IMessage<MessageVisitorAllActivitiesR
 
 		JsonData json = null;
 		if (!String.IsNullOrEmpty(data.text))
-			json = JsonMapper.ToObject(data.text);
+		{
+			try
+			{
+				json = JsonMapper.ToObject(data.text);
+			}
+			catch (JsonException e)
+			{
+				Debug.Log(e.Message);
+			}
+		}
 
 		// The routine is cleared before invoking the callback so a follow-up request can take
 		// CurrentRoutine.

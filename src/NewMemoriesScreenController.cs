@@ -99,6 +99,12 @@ public class NewMemoriesScreenController : MonoBehaviour
         CaptureAndSaveEventListener.onSuccess += OnCaptureAndSaveSuccess;
     }
 
+    void OnDestroy()
+    {
+        CaptureAndSaveEventListener.onError -= OnCaptureAndSaveError;
+        CaptureAndSaveEventListener.onSuccess -= OnCaptureAndSaveSuccess;
+    }
+
     void Update()
     {
         // Eases the bar towards its goal, closing about a tenth of the gap each frame, so frame

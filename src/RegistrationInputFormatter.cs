@@ -35,9 +35,10 @@ public class RegistrationInputFormatter : MonoBehaviour
 
     public void UpdateDisplay()
     {
-        // Guards against running twice in one frame, since writing toFormat.text below can raise
-        // the field's change event and call back in.
-        if (lastUpdate == Time.time)
+        // Guards against running twice in one frame for the same text, since writing
+        // toFormat.text below can raise the field's change event and call back in; a new text in
+        // the same frame, such as a pasted code, still updates.
+        if (lastUpdate == Time.time && toFormat.text == rawInput)
         {
             return;
         }

@@ -16,11 +16,12 @@ public class RegistrationInputFormatter_New : MonoBehaviour
     private float lastUpdate;
 
     /// <summary>
-    /// Time.time guard keeps the write to toFormat.text from running this twice in one frame.
+    /// Time.time guard keeps the write to toFormat.text from running this twice in one frame for
+    /// the same text; a new text in the same frame still updates.
     /// </summary>
     public void UpdateDisplay()
     {
-        if (lastUpdate == Time.time)
+        if (lastUpdate == Time.time && toFormat.text == rawInput)
         {
             return;
         }

@@ -65,18 +65,26 @@ public static class SceneController
 	private static void StartLoading()
 	{
 		// Walks backwards so that RemoveAt keeps the indices still to visit valid. Scenes already
-		// loaded are dropped and will not be waited for.
+		// loaded are dropped and will not be waited for; when none is left to load, the loading
+		// finishes at once.
 		for (int i = loadQueue.Count - 1; i >= 0; i--)
 		{
 			string newLevel = loadQueue[i];
 			if (SceneManager.GetSceneByName(newLevel).isLoaded)
 			{
+				if (newLevel.Equals(mainLoadingSceneString)) {
+					mainLoadingScene = SceneManager.GetSceneByName(newLevel);
+				}
 				loadQueue.RemoveAt(i);
 			}
 			else 
 			{
 				SceneManager.LoadSceneAsync(newLevel, LoadSceneMode.Additive);
 			}
+		}
+		if (isLoading && loadQueue.Count == 0)
+		{
+			FinishLoading();
 		}
 	}
 
@@ -121,8 +129,6 @@ public static class SceneController
 			loadQueue.Remove(scene.name);
 		}
 
-		// If every requested scene was already loaded, nothing raises this event, so FinishLoading
-		// never runs for that request.
 		if (loadQueue.Count == 0)
 		{
 			FinishLoading();
@@ -143,6 +149,8 @@ public static class SceneController
 
 	private static void FinishLoading()
 	{
+		// The request is done, so scenes loaded later are not taken for part of it.
+		isLoading = false;
 		// Two 0.1 s delays: the first lets the new scene settle before SetActiveScene, and the
 		// second runs the callback after that.
 		UnityUtilities.ExecuteAfterDelay(GameInitializer.Instance, 0.1f, () =>

@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// Lists saved profiles oldest first, inserting a date row wherever the calendar day changes
-/// between neighbours.
+/// Lists saved profiles oldest first, inserting a date row before the first and wherever the
+/// calendar day changes between neighbours.
 /// </summary>
 public class UserScreenController : MonoBehaviour
 {
@@ -43,7 +43,7 @@ public class UserScreenController : MonoBehaviour
             profiles.Sort((LegoProfile p1, LegoProfile p2) => p1.lastUpdate.Ticks.CompareTo(p2.lastUpdate.Ticks));
 
             //create entries
-            System.DateTime lastDate = System.DateTime.Now;
+            System.DateTime lastDate = System.DateTime.MinValue;
             foreach(LegoProfile p in profiles)
             {
                 // Compares only the calendar day, so 9:00 and 23:59 on the same date share one

@@ -57,6 +57,15 @@ public class HomeTests
     }
 
     [Fact]
+    public void TheLanguageStoredAtOneStartIsUsedAtTheNext()
+    {
+        string folder = Player.NewDataFolder();
+        Assert.Contains("Localization.SelectedLanguage = dk", Player.Run(folder, "pref Localization.SelectedLanguage", "da_DK.UTF-8"));
+        string screen = Player.LastScreen(Player.Run(folder, Settings + "press PoliciesButton; wait 1; screen"));
+        Assert.Contains("PoliciesDanish: \"Privatlivspolitik", screen);
+    }
+
+    [Fact]
     public void ResetGameClearsTheRoomProgressAndTheStoredProfiles()
     {
         string folder = Player.NewDataFolder();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -157,6 +158,43 @@ public class MemoryFileTests
 
         Assert.Same(anna, completed);
         Assert.Equal(0, op.filesToLoad + files);
+    }
+
+    [Fact]
+    public void AVideoWhoseDownloadFailsStillReportsItsEnd()
+    {
+        // Nothing listens on port 1 of this machine: the request ends in a network error.
+        LegoRoomDataFileVideo video = new LegoRoomDataFileVideo(Anna, "A-ROBOLAB-1_9", "http://127.0.0.1:1/robolab_clip.mp4", LegoRoomDataFileTypes.VIDEO, "RoboLab", 9);
+        bool done = false;
+        video.LoadRemote(() => done = true);
+        game.Do("wait 1");
+        Assert.True(done);
+    }
+
+    [Fact]
+    public void AReplyThatIsNotJsonReachesBothLookUpsAsAFailure()
+    {
+        // An error page in place of the server's reply, for both look-ups.
+        string page = Path.Combine(game.DataFolder, "error.html");
+        System.IO.File.WriteAllText(page, "<html><body>502 Bad Gateway</body></html>");
+        IDictionary<string, string> endpoints = UnityUtilities.LegoAppConfig.Endpoints;
+        Dictionary<string, string> saved = new Dictionary<string, string>(endpoints);
+        endpoints["getactivitiesbyid"] = endpoints["getallactivitiesforvisitor"] = new Uri(page).AbsoluteUri;
+        List<LegoProfile> answers = new List<LegoProfile>();
+        try
+        {
+            LegoAPI.Instance.SendActivitiesMessage(new LegoRoomLoadOperation(answers.Add, f => { }, Anna.pinOrder, Anna.pinVisitor, Anna.pinBrick), new[] { "A-ROBOLAB-1" });
+            game.Do("wait 0.5");
+            LegoAPI.Instance.SendAllActivitiesMessage(new LegoRoomLoadOperation(answers.Add, null, Anna.pinOrder, Anna.pinVisitor, Anna.pinBrick));
+            game.Do("wait 0.5");
+        }
+        finally
+        {
+            foreach (KeyValuePair<string, string> e in saved)
+                endpoints[e.Key] = e.Value;
+        }
+        Assert.Equal(new LegoProfile[] { null, null }, answers);
+        Assert.Null(LegoAPI.CurrentRoutine);
     }
 
     /// <summary>As the old memories screen did: the video of RoboLab opened in the full-screen view.</summary>

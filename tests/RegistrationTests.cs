@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Player commands of the personal menu, shared by its tests (codes from stubs/VisitorServer/visitors.json).</summary>
@@ -109,6 +110,22 @@ public class RegistrationInputTests
         Assert.Equal("Enter one more code", Enter(2, "XXXXXXXXX"));
         Assert.Equal("Access memories", Enter(2, "T7K2M9Q4A"));
         Assert.Equal("Enter one more code", Enter(0, "XXXXXXXXX"));
+        entry.ResetScreen();
+    }
+
+    [Fact]
+    public void ACodeThatArrivesInSeveralChangesInOneFrameIsTakenWhole()
+    {
+        RegistrationController entry = SceneManager.GetSceneByName("SC_PersonalScreen").GetRootGameObjects()
+            .SelectMany(r => r.GetComponentsInChildren<RegistrationController>(true)).First(c => c.name == "FirstRegistration");
+        InputField field = entry.GetComponentsInChildren<InputField>(true).First(f => f.name == "FirstWristbandCode");
+        Engine.Step();
+
+        // A pasted code, or a keyboard that hands over several characters at once.
+        field.text = "W3B8";
+        field.text = "W3B8N5R1C";
+        Assert.Equal("W3B8N5R1C", field.GetComponent<RegistrationInputFormatter>().rawInput);
+        Assert.Equal("Enter one more code", entry.notCompleteText.text);
         entry.ResetScreen();
     }
 }

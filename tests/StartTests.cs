@@ -1,3 +1,6 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
@@ -19,5 +22,40 @@ public class StartTests
         Assert.Contains("EnterRoomButton", screens[2]);
         Assert.DoesNotContain("IntroPanel", screens[2]);
         Assert.Contains("FirstLaunch = 0", screens[2]);
+    }
+}
+
+/// <summary>The scene loading and the load screen, in the game of this process.</summary>
+[Collection("game")]
+public class SceneLoadingTests
+{
+    public SceneLoadingTests(GameFixture game) { }
+
+    [Fact]
+    public void ALoadOfScenesAlreadyOpenCompletesAndALaterSceneLoadDoesNotRunItAgain()
+    {
+        int completed = 0;
+        SceneController.LoadScenes(new[] { "SC_HomeScreen", "SC_PersonalScreen", "SC_TransitionsScene" }, new string[0], () => completed++);
+        Engine.Run(0.5f);
+        Assert.Equal(1, completed);
+
+        // A scene loaded on its own afterwards belongs to no request.
+        SceneManager.LoadSceneAsync("SC_TestDriver", LoadSceneMode.Additive);
+        Engine.Run(0.5f);
+        SceneManager.UnloadSceneAsync("SC_TestDriver");
+        Engine.Run(0.5f);
+        Assert.Equal(1, completed);
+    }
+
+    [Fact]
+    public void TheLoadScreenFadedToBlackStaysShown()
+    {
+        LoadScreenController load = LoadScreenController.Instance;
+        load.gameObject.SetActive(true);
+        load.FadeToBlack();
+        Engine.Run(1.5f);
+        Assert.True(load.gameObject.activeSelf);
+        Assert.Equal(Color.black, load.GetComponent<Image>().color);
+        load.FadeToTransparentInstant();
     }
 }

@@ -33,8 +33,13 @@ namespace Assets.Scripts.Localization
 		{
 			Instance = this;
 
-			// Danish devices get "dk"; every other system language falls back to "en".
-			if (Application.systemLanguage == SystemLanguage.Danish)
+			// A language stored by an earlier SetLanguage is used again. Otherwise Danish devices
+			// get "dk", and every other system language falls back to "en".
+			if (PlayerPrefs.HasKey(selectedLanguageKey))
+			{
+				SetLanguage(PlayerPrefs.GetString(selectedLanguageKey));
+			}
+			else if (Application.systemLanguage == SystemLanguage.Danish)
 			{
 				SetLanguage("dk");
 			}
@@ -141,9 +146,9 @@ namespace Assets.Scripts.Localization
 					string fullKey = parentKey + "." + key;
 					if (dictionary.ContainsKey(fullKey))
 					{
-						// On a duplicate key this stops the whole remaining level, not just that
-						// entry, and the first value is kept.
-						return;
+						// On a duplicate key only that entry is skipped, and the first value is
+						// kept.
+						continue;
 					}
 
 					dictionary.Add(fullKey, childNode[key].ToString());
