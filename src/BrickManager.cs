@@ -455,7 +455,7 @@ public class BrickManager : MonoBehaviour
             t_TimePassed += Time.fixedDeltaTime;
 
             //because the input is inversed in relation to z axis its rotation is also inversed
-            float t_Scale = (float)t_TimePassed / t_TotalTime;
+            float t_Scale = t_TimePassed / t_TotalTime;
             i_Brick.transform.localScale = new Vector3(-t_Scale, t_Scale, -t_Scale);
 
             yield return new WaitForFixedUpdate();

@@ -43,9 +43,7 @@ public class MessageVisitorActivities : IMessage<MessageVisitorActivitiesRespons
 		WWW data = LegoAPI.BuildUrlRequest(url, pinOrder, pinVisitor, pinBrick, resultIDs);
 		yield return data;
 
-        string text = data.text;
-
-        Debug.Log(text);
+        Debug.Log(data.text);
 
 		JsonData json = null;
 		// An empty body, or one that is not JSON, leaves json null, which the response treats

@@ -319,7 +319,7 @@ public class NewMemoriesScreenController : MonoBehaviour
 
         // Each file gets a copy of the hidden placeholder, which bounces away and is destroyed
         // after two seconds.
-        GameObject newImageObj = Instantiate(placeholderImage.gameObject, placeholderImage.transform.parent, false) as GameObject;
+        GameObject newImageObj = Instantiate(placeholderImage.gameObject, placeholderImage.transform.parent, false);
         newImageObj.SetActive(true);
 
         if (file is LegoRoomDataFileImage)

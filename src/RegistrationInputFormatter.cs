@@ -45,9 +45,7 @@ public class RegistrationInputFormatter : MonoBehaviour
 
         lastUpdate = Time.time;
 
-        string toInput = toFormat.text;
-
-        rawInput = toInput;
+        rawInput = toFormat.text;
 
         toFormat.text = rawInput;
 
