@@ -22,7 +22,7 @@ public class BrickManager : MonoBehaviour
     [HideInInspector]
     public bool m_DisableInput = false;
 
-    protected SFXController kr;
+    protected SFXController m_SfxController;
 
     [Header("Post Room Objects")]
     public Sprite[] postRoomBackgrounds;
@@ -45,7 +45,7 @@ public class BrickManager : MonoBehaviour
     protected virtual void Start ()
     {
         m_SuperGroup = FindObjectOfType<BrickSuperGroup>();
-        kr = GameObject.Find("SFXController").GetComponent<SFXController>();
+        m_SfxController = GameObject.Find("SFXController").GetComponent<SFXController>();
     }
 
     public virtual void Activate()
@@ -94,7 +94,7 @@ public class BrickManager : MonoBehaviour
                 Vector3 t_Position = Camera.main.ScreenToWorldPoint(i_TouchPos);
 
                 GameObject.Instantiate(m_MagicDustParticle, t_Position, Quaternion.Euler(new Vector3(45, 225, 45)));
-                kr.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
+                m_SfxController.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
 
                 m_MagicDustPlayed = true;
             }
@@ -287,7 +287,7 @@ public class BrickManager : MonoBehaviour
         }
         //Call again when reaching the end point with bounce
         StartCoroutine(BounceBrick(i_BrickGO));
-        kr.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
+        m_SfxController.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
     }
 
     protected IEnumerator MoveBrickAlternate(GameObject i_BrickGO)
@@ -429,7 +429,7 @@ public class BrickManager : MonoBehaviour
 
         // Call animations when reaching the end point with bounce
         StartCoroutine(BounceBrick(i_BrickGO));
-        kr.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
+        m_SfxController.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
     }
 
     protected IEnumerator PopInBrick(GameObject i_Brick)
@@ -665,7 +665,7 @@ public class BrickManager : MonoBehaviour
         {
             GameObject.Instantiate(m_MagicDustParticle, new Vector3(10, 15, 10), Quaternion.Euler(new Vector3(45, 225, 45)));
             m_MagicDustPlayed = true;
-            kr.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
+            m_SfxController.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
         }
 
         if (UnityUtilities.CurrentRoomSettings.sceneName != "SC_History" && UnityUtilities.CurrentRoomSettings.sceneName != "SC_CityArchitect" && UnityUtilities.CurrentRoomSettings.sceneName != "SC_StoryLab")
@@ -690,7 +690,7 @@ public class BrickManager : MonoBehaviour
         {
             GameObject.Instantiate(m_MagicDustParticle, t_Position, Quaternion.Euler(new Vector3(45, 225, 45)));
             m_MagicDustPlayed = true;
-            kr.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
+            m_SfxController.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
         }
 
         if (UnityUtilities.CurrentRoomSettings.sceneName != "SC_History" && UnityUtilities.CurrentRoomSettings.sceneName != "SC_CityArchitect" && UnityUtilities.CurrentRoomSettings.sceneName != "SC_StoryLab")
@@ -734,7 +734,7 @@ public class BrickManager : MonoBehaviour
         PostRoomController.Instance.Activate(postRoomPicture, postRoomBackgrounds, false);
 
         UnityUtilities.ExecuteAfterDelay(this, 0.3f, delegate {
-            kr.PlayGUISFX(SFXController.GUISFXClip.BrickBuildUp);
+            m_SfxController.PlayGUISFX(SFXController.GUISFXClip.BrickBuildUp);
         });
 
         if (RoomBackButton.Instance != null)

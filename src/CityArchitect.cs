@@ -241,7 +241,7 @@ public class CityArchitect : BrickManager {
         if (!m_MagicDustPlayed){
             Instantiate(m_MagicDustParticle, new Vector3(10, 15, 10), Quaternion.Euler(45, 225, 45));
             m_MagicDustPlayed = true;
-            kr.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
+            m_SfxController.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
         }
         UnityUtilities.ExecuteAfterDelay(this, 4f, () =>
         {

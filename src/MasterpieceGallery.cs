@@ -91,7 +91,7 @@ public class MasterpieceGallery : BrickManager
                 m_ShellStep++;
             }
 
-            kr.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
+            m_SfxController.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
 
             if (m_ShellStep >= t_EggShell.childCount)
                 m_Depleted = true;
@@ -109,7 +109,7 @@ public class MasterpieceGallery : BrickManager
                 m_DecorationStep++;
             }
 
-            kr.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
+            m_SfxController.PlaySFX(SFXController.SFX.Join, SFXController.SpecialClip.CAGreen);
 
             if (m_DecorationStep >= t_Decorations.childCount)
                 m_Depleted = true;
