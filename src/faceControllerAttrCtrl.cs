@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Every ten frames, picks one of four textures and tints from how far faceCONT has moved or scaled
+/// Once every 11 frames, picks one of four textures and tints from how far faceCONT has moved or scaled
 /// on one axis. Only the attribute strings "localPosition.x/.y/.z" and "localScale.x" are handled;
 /// any other value leaves the material unchanged.
 /// </summary>
