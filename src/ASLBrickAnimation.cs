@@ -267,9 +267,9 @@ public class ASLBrickAnimation : MonoBehaviour
     /// </summary>
     private void YellowJumpDown()
     {
-        Vector3 peak = new Vector3(smileyBrickPosition2.x, smileyBrickPosition2.y, 0);
-        smileyBrick.DOLocalMoveY(peak.y, UIParameters.durationOut / 4).SetEase(UIParameters.easeIn).OnComplete(PlaySound);
-        smileyBrick.DOLocalMoveX(peak.x, UIParameters.durationOut / 4).SetEase(UIParameters.easeOut);
+        Vector3 landing = new Vector3(smileyBrickPosition2.x, smileyBrickPosition2.y, 0);
+        smileyBrick.DOLocalMoveY(landing.y, UIParameters.durationOut / 4).SetEase(UIParameters.easeIn).OnComplete(PlaySound);
+        smileyBrick.DOLocalMoveX(landing.x, UIParameters.durationOut / 4).SetEase(UIParameters.easeOut);
 
         // Uses the 2x1 brick's width for the screen dip. With a width of 192 this gives an offset
         // of initial y minus 4.

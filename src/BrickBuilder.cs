@@ -38,11 +38,11 @@ public class BrickBuilder : BrickManager
 
 		// The first group is chosen now, but it drops and m_PlayStep moves on only after the 1.5 s
 		// delay.
-		BrickGroup m_Group = m_SuperGroup.transform.GetChild(m_PlayStep).gameObject.GetComponent<BrickGroup>();
+		BrickGroup t_Group = m_SuperGroup.transform.GetChild(m_PlayStep).gameObject.GetComponent<BrickGroup>();
 
 		UnityUtilities.ExecuteAfterDelay(this, 1.5f, () =>
 		{
-			StartCoroutine(ReleaseGroup(m_Group));
+			StartCoroutine(ReleaseGroup(t_Group));
 			m_PlayStep++;
 		});
 
@@ -65,7 +65,7 @@ public class BrickBuilder : BrickManager
 	
 	void OnInput()
 	{
-		BrickGroup[] m_Groups = m_SuperGroup.GetComponentsInChildren<BrickGroup>();
+		BrickGroup[] t_Groups = m_SuperGroup.GetComponentsInChildren<BrickGroup>();
 		
 		// Magic dust and sparkle play on the tap that releases the last group.
 		if(m_PlayStep == m_SuperGroup.transform.childCount-1 && !m_MagicDustPlayed)
@@ -79,53 +79,53 @@ public class BrickBuilder : BrickManager
 			m_SFXController.PlaySFX(SFXController.SFX.Sparkle, SFXController.SpecialClip.CAGreen);
 		}
 
-		BrickGroup m_Group = m_SuperGroup.transform.GetChild(m_PlayStep).gameObject.GetComponent<BrickGroup>();
+		BrickGroup t_Group = m_SuperGroup.transform.GetChild(m_PlayStep).gameObject.GetComponent<BrickGroup>();
 
 		// m_PlayStep moves on before the coroutine runs, so its end check sees the group as
 		// already released.
 		m_PlayStep++;
 
-    	StartCoroutine(ReleaseGroup(m_Group));
+    	StartCoroutine(ReleaseGroup(t_Group));
 	}
 	
 	IEnumerator ReleaseGroup(BrickGroup i_Group)
 	{
-		float m_Spread = 1;
-		float m_ForceAmplitude = 5;
+		float t_Spread = 1;
+		float t_ForceAmplitude = 5;
 		
-		Brick[] m_Bricks = i_Group.GetComponentsInChildren<Brick>();
+		Brick[] t_Bricks = i_Group.GetComponentsInChildren<Brick>();
 		// Bricks go out two per 0.05 s step; the second of each pair gets a wider sideways force
 		// and a rougher rotation.
-		for(int i = 0; i < m_Bricks.Length; i++)
+		for(int i = 0; i < t_Bricks.Length; i++)
 		{
-		    Rigidbody rb = m_Bricks[i].GetComponent<Rigidbody>();
+		    Rigidbody rb = t_Bricks[i].GetComponent<Rigidbody>();
             if(rb == null)
                 continue;
 
-		    m_Bricks[i].gameObject.GetComponent<Rigidbody>().isKinematic = false;
-			m_Bricks[i].gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(Random.Range(m_ForceAmplitude, m_ForceAmplitude * 2), -15, Random.Range(-m_ForceAmplitude, m_ForceAmplitude)), ForceMode.VelocityChange);
+		    t_Bricks[i].gameObject.GetComponent<Rigidbody>().isKinematic = false;
+			t_Bricks[i].gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(Random.Range(t_ForceAmplitude, t_ForceAmplitude * 2), -15, Random.Range(-t_ForceAmplitude, t_ForceAmplitude)), ForceMode.VelocityChange);
 			
-			m_Bricks[i].transform.position = m_BrickSpawnPoint.transform.position + new Vector3(Random.Range(-m_Spread, m_Spread), Random.Range(-m_Spread/4.0f, m_Spread/4.0f), Random.Range(-m_Spread*2, m_Spread*2));
-			m_Bricks[i].transform.Rotate(Random.Range(-20.0f, 20.0f), Random.Range(-90.0f, 90.0f), Random.Range(-20.0f, 20.0f));
+			t_Bricks[i].transform.position = m_BrickSpawnPoint.transform.position + new Vector3(Random.Range(-t_Spread, t_Spread), Random.Range(-t_Spread/4.0f, t_Spread/4.0f), Random.Range(-t_Spread*2, t_Spread*2));
+			t_Bricks[i].transform.Rotate(Random.Range(-20.0f, 20.0f), Random.Range(-90.0f, 90.0f), Random.Range(-20.0f, 20.0f));
 			
 			// Each brick turns kinematic again after 7.5 s unless UnfreezePhysics cancels it.
-			m_Bricks[i].gameObject.SendMessage("FreezePhysicsTimed", 7.5f);
+			t_Bricks[i].gameObject.SendMessage("FreezePhysicsTimed", 7.5f);
 
-			if(i+1 < m_Bricks.Length)
+			if(i+1 < t_Bricks.Length)
 			{
 				i++;
 				
-				rb = m_Bricks[i].GetComponent<Rigidbody>();
+				rb = t_Bricks[i].GetComponent<Rigidbody>();
                 if(rb == null)
                     continue;
 
-				m_Bricks[i].gameObject.GetComponent<Rigidbody>().isKinematic = false;
-				m_Bricks[i].gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(Random.Range(-m_ForceAmplitude, m_ForceAmplitude), -15, Random.Range(-m_ForceAmplitude, m_ForceAmplitude)), ForceMode.VelocityChange);
+				t_Bricks[i].gameObject.GetComponent<Rigidbody>().isKinematic = false;
+				t_Bricks[i].gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(Random.Range(-t_ForceAmplitude, t_ForceAmplitude), -15, Random.Range(-t_ForceAmplitude, t_ForceAmplitude)), ForceMode.VelocityChange);
 			
-				m_Bricks[i].transform.position = m_BrickSpawnPoint.transform.position + new Vector3(Random.Range(-m_Spread, m_Spread), Random.Range(-m_Spread/4.0f, m_Spread/4.0f), Random.Range(-m_Spread*2, m_Spread*2));
-				m_Bricks[i].transform.Rotate(Random.Range(-90.0f, 90.0f), Random.Range(-90.0f, 90.0f),Random.Range(-90.0f, 90.0f));
+				t_Bricks[i].transform.position = m_BrickSpawnPoint.transform.position + new Vector3(Random.Range(-t_Spread, t_Spread), Random.Range(-t_Spread/4.0f, t_Spread/4.0f), Random.Range(-t_Spread*2, t_Spread*2));
+				t_Bricks[i].transform.Rotate(Random.Range(-90.0f, 90.0f), Random.Range(-90.0f, 90.0f),Random.Range(-90.0f, 90.0f));
 				
-				m_Bricks[i].gameObject.SendMessage("FreezePhysicsTimed", 7.5f);
+				t_Bricks[i].gameObject.SendMessage("FreezePhysicsTimed", 7.5f);
 			}
 			
 			yield return new WaitForSeconds(0.05f);

@@ -313,7 +313,7 @@ public class FullscreenMemory : MonoBehaviour
 	/// <summary>
 	/// Shows or hides the Dialox Box with the localized "saved" message
 	/// </summary>
-	public void SetDialoxBoxActive(bool b)
+	public void SetDialoxBoxActive(bool active)
 	{
 		string message = "Saved!";
 		message = Localization.Instance.GetString("memories.save.android");
@@ -329,7 +329,7 @@ public class FullscreenMemory : MonoBehaviour
 		// The fade starts from the current alpha, so an interrupted fade continues without a jump.
 		// It takes 0.5 s.
 		float startAlpha = m_DialoxBox.alpha;
-		float endAlpha = b ? 1 : 0;
+		float endAlpha = active ? 1 : 0;
 
 		m_DialoxRoutine = this.StartTimedRoutine(0.5f, (float progress) =>
 		{
@@ -337,7 +337,7 @@ public class FullscreenMemory : MonoBehaviour
 	    });
 
 		// If the dialox box should be activated, hide after 2.5 seconds
-		if (b)
+		if (active)
 			m_DialoxHideRoutine = this.ExecuteAfterDelay(2.5f, () => { SetDialoxBoxActive(false); });
 	}
 

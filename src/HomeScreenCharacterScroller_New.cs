@@ -64,7 +64,7 @@ public class HomeScreenCharacterScroller_New : MonoBehaviour
     public void RotatePinIn(RectTransform pin, float targetRotation)
     {
         Quaternion startRotation = pin.localRotation;
-        CanvasGroup lImg = pin.GetComponent<CanvasGroup>();
+        CanvasGroup canvasGroup = pin.GetComponent<CanvasGroup>();
 
         rotateInRoutine = UnityUtilities.StartTimedRoutine(this, 0.5f, delegate (float progress) {
             float t = UnityUtilities.CurveSuperBouncy.Evaluate(progress);
@@ -76,13 +76,13 @@ public class HomeScreenCharacterScroller_New : MonoBehaviour
             {
                 // Fade-in finishes at half the duration; for example progress 0.25 gives alpha
                 // 0.5.
-                lImg.alpha = Mathf.Lerp(0, 1, progress * 2);
+                canvasGroup.alpha = Mathf.Lerp(0, 1, progress * 2);
             }
 
             // Only the exact final progress value clears the busy flag and forces full alpha.
             if (progress == 1)
             {
-                lImg.alpha = 1;
+                canvasGroup.alpha = 1;
                 isBusy = false;
                 rotateInRoutine = null;
             }
@@ -92,7 +92,7 @@ public class HomeScreenCharacterScroller_New : MonoBehaviour
     public void RotatePinOut(RectTransform pin, float targetRotation)
     {
         Quaternion startRotation = pin.localRotation;
-        CanvasGroup lImg = pin.GetComponent<CanvasGroup>();
+        CanvasGroup canvasGroup = pin.GetComponent<CanvasGroup>();
 
         bool t_SoundPlayed = false;
         rotateOutRoutine = UnityUtilities.StartTimedRoutine(this, 0.5f, delegate (float progress) {
@@ -110,12 +110,12 @@ public class HomeScreenCharacterScroller_New : MonoBehaviour
             {
                 // Fade-out starts at half the duration; progress 0.75 gives alpha 0.5 and progress
                 // 1 gives 0.
-                lImg.alpha = Mathf.Lerp(1, 0, (progress-0.5f) * 2);
+                canvasGroup.alpha = Mathf.Lerp(1, 0, (progress-0.5f) * 2);
             }
 
             if (progress == 1)
             {
-                lImg.alpha = 0;
+                canvasGroup.alpha = 0;
                 // The pin is handed to the removal list rather than destroyed inside the callback.
                 toRemove.Add(pin);
                 rotateOutRoutine = null;

@@ -141,11 +141,11 @@ public class HomeScreenController : MonoBehaviour
 		// defaults to 0.
 		SetActiveRoom(PlayerPrefs.GetInt(LAST_ROOM_STRING, 0), true);
 
-		RectTransform transform = imageScroller.GetComponent<RectTransform>();
+		RectTransform scrollerTransform = imageScroller.GetComponent<RectTransform>();
 		CanvasGroup group = slideObject.GetComponent<RectTransform>().GetComponent<CanvasGroup>();
 
 		// Scale centered image to nothing
-		transform.localScale = Vector3.zero;
+		scrollerTransform.localScale = Vector3.zero;
 
 		// Initialize centered image and UI
 		InitializeScreens();
@@ -154,7 +154,7 @@ public class HomeScreenController : MonoBehaviour
 
 	private void InitializeScreens()
 	{
-		RectTransform transform = imageScroller.GetComponent<RectTransform>();
+		RectTransform scrollerTransform = imageScroller.GetComponent<RectTransform>();
 		CanvasGroup group = slideObject.GetComponent<RectTransform>().GetComponent<CanvasGroup>();
 
 		// FirstLaunch defaults to 1, so a fresh install shows the intro. ExitIntro writes 0, and
@@ -282,7 +282,7 @@ public class HomeScreenController : MonoBehaviour
 			// Scale in the middle image
 			Vector3 targetScale = Vector3.one;
 			float targetDarken = 1.0f;
-			Vector3 startScale = transform.localScale;
+			Vector3 startScale = scrollerTransform.localScale;
 			float startDarken = group.alpha;
 
 			// Cancel existing transition routine
@@ -295,7 +295,7 @@ public class HomeScreenController : MonoBehaviour
 			uiMoveRoutine = UnityUtilities.StartTimedRoutine(this, 0.75f, (progress) =>
 			{
 				float easedProgress = UnityUtilities.CurveS.Evaluate(progress);
-				transform.localScale = Vector2.Lerp(startScale, targetScale, easedProgress);
+				scrollerTransform.localScale = Vector2.Lerp(startScale, targetScale, easedProgress);
 
 				// End routine
 				if (progress == 1)
@@ -558,7 +558,7 @@ public class HomeScreenController : MonoBehaviour
 		UnityUtilities.ExecuteAfterDelay(this, 0.5f, () =>
 		{
 			// Home screen audio fade out
-			Coroutine fadeIn = UnityUtilities.StartTimedRoutine(this, 1, (progress) =>
+			Coroutine fadeOut = UnityUtilities.StartTimedRoutine(this, 1, (progress) =>
 			{
 				GetComponent<AudioSource>().volume = (1 - progress);
 			});
@@ -805,19 +805,19 @@ public class HomeScreenController : MonoBehaviour
 	private int GetNextAfterRoom(int currentRoom, int nextRoom)
 	{
 		int distanceFromCurrentRoom = nextRoom - currentRoom;
-		int i = nextRoom + distanceFromCurrentRoom;
+		int roomAfterNext = nextRoom + distanceFromCurrentRoom;
 
 		// Wrap around logic
-		if (i == -1)
+		if (roomAfterNext == -1)
 		{
 			return roomSettings.Count - 1;
 		}
-		else if (i == roomSettings.Count)
+		else if (roomAfterNext == roomSettings.Count)
 		{
 			return 0;
 		}
 
-		return i;
+		return roomAfterNext;
 	}
 
 	public void ExitIntro()

@@ -255,10 +255,10 @@ public class LegoAPI : MonoBehaviour
                 {
                     try
                     {
-                        Texture2D dltest = DownloadHandlerTexture.GetContent(www);
+                        Texture2D downloadedTexture = DownloadHandlerTexture.GetContent(www);
                         // The downloaded texture supplies only the size. The sprite is built from
                         // a new texture decoded from the raw bytes.
-                        Texture2D t = new Texture2D(dltest.width, dltest.height);
+                        Texture2D t = new Texture2D(downloadedTexture.width, downloadedTexture.height);
                         t.LoadImage(www.downloadHandler.data);
                         Sprite s = UnityUtilities.CreateSpriteFromTex2D(t);
                         OnComplete(s);

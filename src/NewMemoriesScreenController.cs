@@ -131,9 +131,9 @@ public class NewMemoriesScreenController : MonoBehaviour
         Debug.Log("CaS ERROR = " + error);
     }
 
-    void OnCaptureAndSaveSuccess(string error)
+    void OnCaptureAndSaveSuccess(string path)
     {
-        Debug.Log("CaS SUCCESS = " + error);
+        Debug.Log("CaS SUCCESS = " + path);
     }
 
     public void GoToPhase1()

@@ -205,10 +205,10 @@ public class PersonalScreenController : MonoBehaviour
         inBarSlidableObject.SlideTo(inBarSlidableMemories);
     }
 
-    public void SetCloseButtonActive(bool b)
+    public void SetCloseButtonActive(bool active)
     {
         Vector3 sourceScale = closeButton.localScale;
-        Vector3 goalScale = b ? Vector3.one : Vector3.zero;
+        Vector3 goalScale = active ? Vector3.one : Vector3.zero;
     }
 
     public void GoToMenuWithNewUser()

@@ -212,11 +212,11 @@ public class PostRoomController : MonoBehaviour {
 				// In this room the second brick takes the headline brick's sprite and width but
 				// keeps its own height.
 				if (UnityUtilities.CurrentRoomSettings.sceneName == "SC_History") {
-					var fourByOneBrickImage = image.GetComponent<RectTransform>().sizeDelta;
+					var fourByOneBrickSize = image.GetComponent<RectTransform>().sizeDelta;
 					var titleBrickSize = sixByOneBrickImageSize;
 
 					image.sprite = sixByOneBrickImage;
-					image.GetComponent<RectTransform>().sizeDelta = new Vector2(titleBrickSize.x, fourByOneBrickImage.y);
+					image.GetComponent<RectTransform>().sizeDelta = new Vector2(titleBrickSize.x, fourByOneBrickSize.y);
 				}
 			}
 			else if (image.gameObject.name == "Icon") {
@@ -286,19 +286,19 @@ public class PostRoomController : MonoBehaviour {
 		}
 		titleInstance = null;
 
-		Color mainColorr = UnityUtilities.CurrentRoomSettings.colors.titleColors.main;
+		Color mainColor = UnityUtilities.CurrentRoomSettings.colors.titleColors.main;
 		if (UnityUtilities.CurrentRoomSettings.sceneName == "SC_MasterPieceGallery") {
-			mainColorr = UnityUtilities.CurrentRoomSettings.colors.titleColors.secondary;
+			mainColor = UnityUtilities.CurrentRoomSettings.colors.titleColors.secondary;
 		}
 
 		// Button children are reached by index; the prefab child order must match these GetChild
 		// paths.
 		titleInfoOpenButton.transform.GetChild(0).GetChild(1).GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f);
-		titleInfoOpenButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = mainColorr;
-		titleContinueButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = mainColorr;
+		titleInfoOpenButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = mainColor;
+		titleContinueButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = mainColor;
 		titleReplayButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f);
-		titleReplayButton.transform.GetChild(0).GetChild(1).GetComponent<Image>().color = mainColorr;
-		titleInfoCloseButton.transform.GetChild(0).GetChild(1).GetComponent<Image>().color = mainColorr;
+		titleReplayButton.transform.GetChild(0).GetChild(1).GetComponent<Image>().color = mainColor;
+		titleInfoCloseButton.transform.GetChild(0).GetChild(1).GetComponent<Image>().color = mainColor;
 
 		titleInfoOpenButton.gameObject.SetActive(false);
         titleContinueButton.gameObject.SetActive(false);

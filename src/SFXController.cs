@@ -70,27 +70,27 @@ public class SFXController : MonoBehaviour
         {
             // Random.Range with int arguments excludes the maximum, so any index into the array is
             // possible. An empty array throws here.
-            int num = UnityEngine.Random.Range(0, this.m_JoinClips.Length);
+            int clipIndex = UnityEngine.Random.Range(0, this.m_JoinClips.Length);
             if (!m_PlayingSparkle) {
                 this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.15f);
             }
-            this.GetComponent<AudioSource>().PlayOneShot(this.m_JoinClips[num]);
+            this.GetComponent<AudioSource>().PlayOneShot(this.m_JoinClips[clipIndex]);
         }
         else if (i_Clip == SFXController.SFX.PullApart)
         {
-            int num2 = UnityEngine.Random.Range(0, this.m_PullApartClips.Length);
+            int clipIndex = UnityEngine.Random.Range(0, this.m_PullApartClips.Length);
             if (!m_PlayingSparkle) {
                 this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.15f);
             }
-            this.GetComponent<AudioSource>().PlayOneShot(this.m_PullApartClips[num2]);
+            this.GetComponent<AudioSource>().PlayOneShot(this.m_PullApartClips[clipIndex]);
         }
         else if (i_Clip == SFXController.SFX.Drop)
         {
-            int num3 = UnityEngine.Random.Range(0, this.m_DropClips.Length);
+            int clipIndex = UnityEngine.Random.Range(0, this.m_DropClips.Length);
             if (!m_PlayingSparkle) {
                 this.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.15f);
             }
-            this.GetComponent<AudioSource>().PlayOneShot(this.m_DropClips[num3]);
+            this.GetComponent<AudioSource>().PlayOneShot(this.m_DropClips[clipIndex]);
         }
         else if (i_Clip == SFXController.SFX.Special) {
             if (!m_PlayingSparkle) {

@@ -6,7 +6,7 @@ public class lightning : MonoBehaviour {
 	public Transform controllerAmount;
 	public Transform objOne;
 	public GameObject lightProj;
-	float ẗimerCounter;
+	float timerCounter;
 	float oldRandAdd;
 	int timerActive;
 	Material lightMat;
